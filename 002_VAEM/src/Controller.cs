@@ -15,7 +15,7 @@ namespace VAEM
         /// The module wrapper starts on Modbus TCP, matching isIpConnected being true until
         /// SwitchConnectionType is called.
         /// </summary>
-        private static Zallevia.VAEM vaem = new Zallevia.VAEM(new Device_ModbusTCP());
+        private static Zallevia.VAEM vaem = new Zallevia.VAEM(CreateModbusTCP());
         private static List<DeviceInNet> devices = new List<DeviceInNet>();
         /// <summary>
         /// Keyed by valve ID as a list, not a dictionary, so adding the same ID twice keeps both
@@ -66,13 +66,23 @@ namespace VAEM
         {
             if (isIpConnected)
             {
-                vaem = new Zallevia.VAEM(new Device_ModbusTCP());
+                vaem = new Zallevia.VAEM(CreateModbusTCP());
             }
             else
             {
                 vaem = new Zallevia.VAEM(new Device_RS232());
             }
             Controller.isIpConnected = isIpConnected;
+        }
+
+        /// <summary>
+        /// The network scan goes to the address in the settings, the broadcast address by default.
+        /// </summary>
+        private static Device_ModbusTCP CreateModbusTCP()
+        {
+            Device_ModbusTCP device = new Device_ModbusTCP();
+            device.SearchDeviceinNetAddress = IPAddress.Parse(Properties.Settings.Default.NETWORK_SCAN_ADDRESS);
+            return device;
         }
 
         public static bool IsConnected()
@@ -252,8 +262,7 @@ namespace VAEM
 
         public static int GetTcpPortIst()
         {
-            // This reads the Soll port, so for now it returns the same value as GetTcpPortSoll.
-            return vaem.GetTcpPortSoll();
+            return vaem.GetTcpPortIst();
         }
 
         public static int GetTcpPortSoll()

@@ -262,11 +262,12 @@ namespace VAEM
             IP_PORT_LAST_SELECTED = Setup.Default.IP_PORT_LAST_SELECTED;
             MODBUS_PORT_LAST_SELECTED = Setup.Default.MODBUS_PORT_LAST_SELECTED;
             RELEASE_NUMBER = Settings.Default.RELEASE_NUMBER;
-            // A backslash is appended so file names can be joined directly, as LoadFonts does.
+            // A directory separator is appended so file names can be joined directly, as LoadFonts
+            // does.
             // This must stay above the font loading further down. If it ran later, RESOURCE_PATH
             // would still be null, and the font files would be looked up relative to the working
             // directory.
-            RESOURCE_PATH = Settings.Default.RESOURCE_PATH + "\\";
+            RESOURCE_PATH = Settings.Default.RESOURCE_PATH + System.IO.Path.DirectorySeparatorChar;
             SCREEN_RESOLUTION = Setup.Default.SCREEN_RESOLUTION;
             SHOW_VALUES = Settings.Default.SHOW_VALUES;
             SPACE = Settings.Default.SPACE;

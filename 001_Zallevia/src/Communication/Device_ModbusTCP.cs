@@ -44,18 +44,22 @@ namespace Zallevia.Communication
 
         private uint uiTransactionIdentifier;
         public int SearchDeviceinNetTimeout;
+        /// <summary>
+        /// Where the discovery frame is sent; the broadcast address unless the caller names another.
+        /// </summary>
+        public IPAddress SearchDeviceinNetAddress;
 
         /// <summary>
-        /// Broadcasts one 255-byte discovery frame and gathers replies until a receive fails. A
-        /// receive timeout is the normal end, so the wait lasts at least SearchDeviceinNetTimeout
-        /// ms after the last reply.
+        /// Sends one 255-byte discovery frame to SearchDeviceinNetAddress and gathers replies until
+        /// a receive fails. A receive timeout is the normal end, so the wait lasts at least
+        /// SearchDeviceinNetTimeout ms after the last reply.
         /// </summary>
         public List<DeviceInNet> SearchDeviceInNetwork(string sHeader)
         {
             // Binding a fixed local port means a second search running at the same time fails here
             // with a socket exception.
             UdpClient udpClint = new UdpClient(61852);
-            IPEndPoint endPoint = new IPEndPoint(IPAddress.Broadcast, 0x1d54);
+            IPEndPoint endPoint = new IPEndPoint(SearchDeviceinNetAddress, 0x1d54);
             udpClint.Client.ReceiveTimeout = SearchDeviceinNetTimeout;
             IPEndPoint remoteEP = null;
             List<DeviceInNet> listDevicesInNetwork = new List<DeviceInNet>();
@@ -119,6 +123,7 @@ namespace Zallevia.Communication
         {
             myTcpClient = new TcpClient();
             SearchDeviceinNetTimeout = 1000;
+            SearchDeviceinNetAddress = IPAddress.Broadcast;
         }
 
         public void Connect(IPAddress ip, int port)

@@ -41,9 +41,9 @@ namespace VAEM.Controls
 
         public void SetImage(string file)
         {
-            // A path containing a backslash after its first character is used as given; any other
+            // A path containing a directory separator after its first character is used as given; any other
             // name is resolved inside RESOURCE_PATH.
-            if(file.IndexOf('\\') > 0)
+            if(file.IndexOf(System.IO.Path.DirectorySeparatorChar) > 0)
             {
                 Image = Image.FromFile(file);
             }

@@ -269,7 +269,7 @@ namespace Zallevia.Communication
             int uiReceive = 0;
             try
             {
-                while (uiReceive < 7) uiReceive += myStream.Read(cInBuffer, uiReceive, (int)(cInBuffer.Length - uiReceive));
+                while (uiReceive < 7) uiReceive += ReadReply(uiReceive);
             }
             catch (System.Exception e)
             {
@@ -282,7 +282,7 @@ namespace Zallevia.Communication
             int iExpectedPacketLength = ((int)(iPositionUnitIdentifier) + (cInBuffer[iPositionLengthFieldUpperByte] * 0x100) + cInBuffer[iPositionLengthFieldLowerByte]);
             try
             {
-                while (uiReceive < iExpectedPacketLength) uiReceive += myStream.Read(cInBuffer, uiReceive, (int)(cInBuffer.Length - uiReceive));
+                while (uiReceive < iExpectedPacketLength) uiReceive += ReadReply(uiReceive);
             }
             catch (System.Exception e)
             {
@@ -367,7 +367,7 @@ namespace Zallevia.Communication
             int uiReceive = 0;
             try
             {
-                while (uiReceive < 7) uiReceive += myStream.Read(cInBuffer, uiReceive, (int)(cInBuffer.Length - uiReceive));
+                while (uiReceive < 7) uiReceive += ReadReply(uiReceive);
             }
             catch (System.Exception e)
             {
@@ -378,7 +378,7 @@ namespace Zallevia.Communication
             int iExpectedPacketLength = ((int)(iPositionUnitIdentifier) + (cInBuffer[iPositionLengthFieldUpperByte] * 0x100) + cInBuffer[iPositionLengthFieldLowerByte]); 
             try
             {
-                while (uiReceive < iExpectedPacketLength) uiReceive += myStream.Read(cInBuffer, uiReceive, (int)(cInBuffer.Length - uiReceive));
+                while (uiReceive < iExpectedPacketLength) uiReceive += ReadReply(uiReceive);
             }
             catch (System.Exception e)
             {
@@ -398,6 +398,17 @@ namespace Zallevia.Communication
             // position 8. A reply shorter than 9 + 2 * ucLength makes BlockCopy read stale buffer
             // bytes.
             System.Buffer.BlockCopy(cInBuffer, 9, arrucValue, 0, 2 * ucLength);    
+        }
+
+        /// <summary>
+        /// Reads what has arrived into cInBuffer at offset. A read of no bytes means the device
+        /// closed the connection, so it throws instead of being retried.
+        /// </summary>
+        private int ReadReply(int offset)
+        {
+            int count = myStream.Read(cInBuffer, offset, cInBuffer.Length - offset);
+            if (count == 0) throw new System.IO.IOException("Connection closed by the device.");
+            return count;
         }
 
         #region Overrides to Read and Write Objects

@@ -40,6 +40,7 @@ namespace VAEM.Tests
             Properties.Setup.Default.Reload();
             Properties.Setup.Default.ELA_ACCEPTED = true;
             Properties.Setup.Default.ACT_VERSION = Properties.Settings.Default.RELEASE_NUMBER;
+            Properties.Setup.Default.Save();
             Properties.Settings.Default["NETWORK_SCAN_ADDRESS"] = "127.0.0.1";
             Utils.LoadAvailableApplicationLanguages();
             ManualResetEvent shown = new ManualResetEvent(false);
@@ -241,6 +242,51 @@ namespace VAEM.Tests
             });
             scan.Dispose();
             server.Dispose();
+        }
+    }
+
+    /// <summary>The device stand-in on a pseudo-terminal, and the program connected to it over RS232.</summary>
+    internal sealed class SerialDevice : IDisposable
+    {
+        public readonly Device Device;
+        public readonly string Port = "/tmp/vaem-test-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        readonly SerialSide serial;
+
+        public SerialDevice()
+        {
+            Assert.NotNull(Gui.Window);
+            Device = new Device(IPAddress.Loopback, 502, new int[0]);
+            serial = new SerialSide(Device, Port);
+        }
+
+        /// <summary>Connects as the Connect page does with this port chosen in the COM port combo.</summary>
+        public SerialDevice Connect()
+        {
+            Gui.Do(() =>
+            {
+                Controller.SwitchConnectionType(false);
+                Source.ActionEvents.SwitchConnect(Port);
+            });
+            Assert.True(Controller.IsConnected());
+            return this;
+        }
+
+        public void EnterBootloader()
+        {
+            Device.Write(0x10, 0, 0x81);
+            Device.Write(0x11, 0, 1);
+            Device.RestartIfRequested();
+        }
+
+        public void Dispose()
+        {
+            Gui.Do(() =>
+            {
+                Source.ActionEvents.valueChanged = false;
+                if (Controller.IsConnected()) Source.ActionEvents.DisconnectDevice();
+                Controller.SwitchConnectionType(true);
+            });
+            serial.Dispose();
         }
     }
 

@@ -1,9 +1,17 @@
-/* LD_PRELOAD stand-in for the modem lines of a serial port: a pseudo-terminal has none, and Mono's
- * SerialPort.Open sets RTS, so the modem-line ioctls succeed here when the real call fails. */
+/* LD_PRELOAD stand-in for two things a serial port on a pseudo-terminal under Mono lacks:
+ * - modem lines: a pseudo-terminal has none, and Mono's SerialPort.Open sets RTS, so the
+ *   modem-line ioctls succeed here when the real call fails;
+ * - a ReadExisting that returns at once: Mono waits for data up to the read timeout and then
+ *   throws, where .NET returns an empty string. After a terminal reports no bytes waiting
+ *   (FIONREAD of 0), its next single poll reports it readable, so the read of 0 bytes returns. */
 #define _GNU_SOURCE
 #include <dlfcn.h>
+#include <poll.h>
 #include <stdarg.h>
 #include <sys/ioctl.h>
+#include <unistd.h>
+
+static char empty_terminal[4096];
 
 int ioctl(int fd, unsigned long request, ...)
 {
@@ -24,5 +32,22 @@ int ioctl(int fd, unsigned long request, ...)
             *(int *)arg = 0;
         return 0;
     }
+    if (request == FIONREAD && result == 0 && fd >= 0 && fd < (int)sizeof(empty_terminal))
+        empty_terminal[fd] = *(int *)arg == 0 && isatty(fd);
     return result;
+}
+
+int poll(struct pollfd *fds, nfds_t count, int timeout)
+{
+    static int (*real)(struct pollfd *, nfds_t, int);
+
+    if (!real)
+        real = (int (*)(struct pollfd *, nfds_t, int))dlsym(RTLD_NEXT, "poll");
+    if (count == 1 && fds[0].fd >= 0 && fds[0].fd < (int)sizeof(empty_terminal) && empty_terminal[fds[0].fd])
+    {
+        empty_terminal[fds[0].fd] = 0;
+        fds[0].revents = POLLIN;
+        return 1;
+    }
+    return real(fds, count, timeout);
 }

@@ -934,6 +934,9 @@ namespace VAEM.Source
 
             // create file path
             String tempPath = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.PerUserRoamingAndLocal).FilePath;
+            // The folder of the per-user config file need not exist yet (under Mono it is not the one
+            // the settings are saved in).
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(tempPath));
             String backupFilePath = System.IO.Path.GetDirectoryName(tempPath) + "\\" + Utils.CreateFDFFilename(true);
             String fileName = (String)filePath;
 

@@ -1,0 +1,97 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using VAEM.Forms;
+using VAEM.Source;
+using Xunit;
+
+namespace VAEM.Tests
+{
+    /// <summary>The jobs over RS232 and the firmware update, against the stand-in on a pseudo-terminal.</summary>
+    [Collection("Gui")]
+    public class SerialJobTests
+    {
+        static string Data(string name)
+        {
+            return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", name);
+        }
+
+        [Fact]
+        public void ConnectFindsTheBaudRateAndShowsComPortInSystemInfo()
+        {
+            using (SerialDevice device = new SerialDevice().Connect())
+            {
+                Assert.Equal(115200, Controller.GetBaudrate());
+                Assert.Equal("24000", Gui.Get(() => Controller.GetValve(0).cValve.cRatedVoltage.Text));
+                string info = Gui.Get(() => Gui.Field<Label>(Gui.Canvas, "labelInfo2").Text);
+                Assert.Contains(device.Port, info);
+                Assert.Contains("115200", info);
+                Assert.Contains("1000001", info);
+            }
+        }
+
+        [Fact]
+        public void APortWithNothingOnItConnectsToNothing()
+        {
+            Gui.Do(() => Controller.SwitchConnectionType(false));
+            Gui.Post(() => ActionEvents.SwitchConnect("/tmp/vaem-no-such-port"));
+            Assert.Contains(PropertyHelper.MSG_NO_COM_DEVICE_FOUND, Gui.Dialog<CInfo>());
+            Assert.False(Controller.IsConnected());
+            Gui.Do(() => Controller.SwitchConnectionType(true));
+        }
+
+        [Fact]
+        public void ADeviceInTheBootloaderOffersOnlySystemInfo()
+        {
+            using (SerialDevice device = new SerialDevice())
+            {
+                device.EnterBootloader();
+                device.Connect();
+                Assert.True(ActionEvents.isBootloader);
+                Assert.Equal(4, Gui.Get(() => Gui.Window.cMenuBar.cTabControl.SelectedIndex));
+                Assert.False(Gui.Get(() => Gui.Field<TabPage>(Gui.Window.cMenuBar.cTabControl, "tabControl").Enabled));
+                Assert.Contains("BL", Gui.Get(() => Gui.Field<Label>(Gui.Canvas, "labelInfo2").Text));
+            }
+        }
+
+        [Fact]
+        public void FirmwareUpdateDownloadsTheFileAndRestoresTheBackup()
+        {
+            using (SerialDevice device = new SerialDevice().Connect())
+            {
+                device.Device.Write(0x04, 5, 12000);
+                Exception error = null;
+                Thread update = new Thread(() => { try { ActionEvents.FirmwareUpdate(Data("firmware.s37")); } catch (Exception e) { error = e; } });
+                update.Start();
+                Assert.True(update.Join(120000));
+                Assert.Null(error);
+
+                string[] records = File.ReadAllLines(Data("firmware.s37")).Where(l => l.StartsWith("S3")).ToArray();
+                Assert.Equal(records.Length, device.Device.Written.Count);
+                Assert.Equal(records.Last().Substring(12, 32), BitConverter.ToString(device.Device.Written[0x8070]).Replace("-", ""));
+                Assert.False(device.Device.Bootloader);
+                Assert.Equal(128u, Controller.GetFirmwareDownloadCount());
+                Assert.True(Controller.IsConnected());
+                ulong voltage;
+                device.Device.Read(0x04, 5, out voltage);
+                Assert.Equal(12000u, voltage);
+            }
+        }
+
+        [Fact]
+        public void ARecordPastTheFlashEndsTheUpdateWithItsMessage()
+        {
+            using (SerialDevice device = new SerialDevice().Connect())
+            {
+                Thread update = new Thread(ActionEvents.FirmwareUpdate);
+                update.Start(Data("firmware-past-flash.s37"));
+                Assert.Contains(PropertyHelper.MSG_FAIL_FIRMWARE, Gui.Dialog<CError>(null, 120));
+                Assert.True(update.Join(10000));
+                Assert.False(Controller.IsConnected());
+                Assert.True(device.Device.Bootloader);
+            }
+        }
+    }
+}

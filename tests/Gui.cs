@@ -66,8 +66,9 @@ namespace VAEM.Tests
             ui.Start();
             Assert.True(shown.WaitOne(60000), "main window not shown");
             Assert.True(failure == null, failure?.ToString());
-            window = CWindow.GetInstance();
-            WaitFor(() => window.IsHandleCreated && window.Visible);
+            CWindow main = CWindow.GetInstance();
+            WaitFor(() => main.IsHandleCreated && main.Visible);
+            window = main;
         }
 
         public static CTabCanvas Canvas

@@ -86,6 +86,10 @@ namespace VAEM.Controls
             {
                 VAEM.Forms.CAgreement cEla = new VAEM.Forms.CAgreement();
                 cEla.ShowDialog();
+                // Declining closes this window from inside the dialog's loop; under Mono the quit
+                // message Application.Exit posts to it is then lost, so the program ends here.
+                if (IsDisposed)
+                    Environment.Exit(0);
             }
         }
 

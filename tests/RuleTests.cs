@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Net;
 using Xunit;
@@ -48,6 +49,43 @@ namespace VAEM.Tests
             Assert.True(sw.bit[0] && sw.bit[3] && sw.bit[4] && sw.bit[8]);
             Assert.False(sw.bit[1] || sw.bit[9] || sw.bit[15]);
             Assert.Equal("0000000100011001", sw.ToString());
+        }
+
+        [Fact]
+        public void LibraryExampleReadsTheDevice()
+        {
+            VAEMDevice.Device device = new VAEMDevice.Device(IPAddress.Loopback, VAEM.Tests.Gui.FreePort(), new int[0]);
+            using (new VAEMDevice.ModbusServer(device))
+            {
+                StringWriter output = new StringWriter();
+                TextWriter console = Console.Out;
+                Console.SetOut(output);
+                try
+                {
+                    ZalleviaExample.Program.Main(new[] { "127.0.0.1", device.Port.ToString() });
+                }
+                finally
+                {
+                    Console.SetOut(console);
+                }
+                Assert.Contains("Info: VAEM-V-S8EPRS2 V1.2.3", output.ToString());
+                Assert.Contains("rated voltage 24000 mV, inrush current 300 mA, holding current 100 mA, actuation time 500", output.ToString());
+                Assert.Contains("Status word: 0x0310", output.ToString());
+            }
+        }
+
+        [Fact]
+        public void DeviceErrorCodeIsReported()
+        {
+            VAEMDevice.Device device = new VAEMDevice.Device(IPAddress.Loopback, VAEM.Tests.Gui.FreePort(), new int[0]);
+            using (new VAEMDevice.ModbusServer(device))
+            {
+                Zallevia.VAEM vaem = new Zallevia.VAEM(new Zallevia.Communication.Device_ModbusTCP());
+                vaem.Connect(IPAddress.Loopback, device.Port);
+                Exception e = Assert.Throws<Exception>(() => vaem.GetValueUint32(0x99, 0));
+                Assert.Contains("Feedback of VAEM: E2", e.Message);
+                vaem.Disconnect();
+            }
         }
     }
 }

@@ -69,10 +69,9 @@ namespace VAEM.Tests
                 Assert.Null(error);
 
                 string[] records = File.ReadAllLines(Data("firmware.s37")).Where(l => l.StartsWith("S3")).ToArray();
-                Assert.Equal(records.Length, device.Device.Written.Count);
-                Assert.Equal(records.Last().Substring(12, 32), BitConverter.ToString(device.Device.Written[0x8070]).Replace("-", ""));
+                Assert.Equal(records, device.Device.Written.Select(r => "S3" + (r.Value.Length + 5).ToString("X2") + r.Key.ToString("X8") + BitConverter.ToString(r.Value).Replace("-", "")).Select((r, i) => r + records[i].Substring(r.Length)));
                 Assert.False(device.Device.Bootloader);
-                Assert.Equal(128u, Controller.GetFirmwareDownloadCount());
+                Assert.Equal(10000u, Controller.GetFirmwareDownloadCount());
                 Assert.True(Controller.IsConnected());
                 ulong voltage;
                 device.Device.Read(0x04, 5, out voltage);

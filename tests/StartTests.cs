@@ -53,20 +53,20 @@ namespace VAEM.Tests
         {
             string home = Path.Combine(Path.GetTempPath(), "vaem-home-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(home);
-            ProcessStartInfo start = new ProcessStartInfo("mono", "VAEM.exe") { WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory, UseShellExecute = false };
+            ProcessStartInfo start = new ProcessStartInfo("mono", "VAEM.exe") { WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory, UseShellExecute = false, RedirectStandardError = true };
             start.EnvironmentVariables["HOME"] = home;
-            string[] before = VisibleWindows();
+            string[] before = Windows();
             using (Process program = Process.Start(start))
             {
-                // The licence window is the program's one visible window at its first start; it is
-                // closed as a window manager closes it, unticked.
+                // The licence window is the program's new window smaller than the main one (three
+                // quarters of it); it is closed as a window manager closes it, unticked.
                 string window = null;
                 for (int i = 0; i < 300 && window == null; i++)
                 {
                     Thread.Sleep(100);
-                    window = VisibleWindows().Except(before).FirstOrDefault();
+                    window = Windows().Except(before).FirstOrDefault(w => Xdotool("getwindowgeometry " + w).Contains("Geometry: 8"));
                 }
-                Assert.False(program.HasExited);
+                Assert.True(window != null && !program.HasExited, program.HasExited ? program.StandardError.ReadToEnd() : "no licence window");
                 IntPtr display = XOpenDisplay(IntPtr.Zero);
                 long id = long.Parse(window);
                 byte[] close = new byte[192];
@@ -88,12 +88,17 @@ namespace VAEM.Tests
             Directory.Delete(home, true);
         }
 
-        static string[] VisibleWindows()
+        static string Xdotool(string arguments)
         {
-            Process search = Process.Start(new ProcessStartInfo("xdotool", "search --onlyvisible --name ^VAEM$") { UseShellExecute = false, RedirectStandardOutput = true });
-            string found = search.StandardOutput.ReadToEnd();
-            search.WaitForExit();
-            return found.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            Process xdotool = Process.Start(new ProcessStartInfo("xdotool", arguments) { UseShellExecute = false, RedirectStandardOutput = true });
+            string output = xdotool.StandardOutput.ReadToEnd();
+            xdotool.WaitForExit();
+            return output;
+        }
+
+        static string[] Windows()
+        {
+            return Xdotool("search --name ^VAEM").Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
         }
 
         [Fact]

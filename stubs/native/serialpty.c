@@ -3,15 +3,18 @@
  *   modem-line ioctls succeed here when the real call fails;
  * - a ReadExisting that returns at once: Mono waits for data up to the read timeout and then
  *   throws, where .NET returns an empty string. After a terminal reports no bytes waiting
- *   (FIONREAD of 0), its next single poll reports it readable, so the read of 0 bytes returns. */
+ *   (FIONREAD of 0), the same thread's next single poll of it reports it readable, so the read
+ *   of 0 bytes returns. */
 #define _GNU_SOURCE
 #include <dlfcn.h>
 #include <poll.h>
+#include <pthread.h>
 #include <stdarg.h>
 #include <sys/ioctl.h>
 #include <unistd.h>
 
-static char empty_terminal[4096];
+/* for each descriptor, the thread whose last FIONREAD on it found an empty terminal */
+static pthread_t empty_terminal[4096];
 
 int ioctl(int fd, unsigned long request, ...)
 {
@@ -32,8 +35,8 @@ int ioctl(int fd, unsigned long request, ...)
             *(int *)arg = 0;
         return 0;
     }
-    if (request == FIONREAD && result == 0 && fd >= 0 && fd < (int)sizeof(empty_terminal))
-        empty_terminal[fd] = *(int *)arg == 0 && isatty(fd);
+    if (request == FIONREAD && result == 0 && fd >= 0 && fd < 4096)
+        empty_terminal[fd] = *(int *)arg == 0 && isatty(fd) ? pthread_self() : 0;
     return result;
 }
 
@@ -43,7 +46,7 @@ int poll(struct pollfd *fds, nfds_t count, int timeout)
 
     if (!real)
         real = (int (*)(struct pollfd *, nfds_t, int))dlsym(RTLD_NEXT, "poll");
-    if (count == 1 && fds[0].fd >= 0 && fds[0].fd < (int)sizeof(empty_terminal) && empty_terminal[fds[0].fd])
+    if (count == 1 && fds[0].fd >= 0 && fds[0].fd < 4096 && empty_terminal[fds[0].fd] == pthread_self())
     {
         empty_terminal[fds[0].fd] = 0;
         fds[0].revents = POLLIN;

@@ -41,8 +41,8 @@ namespace VAEM.Controls
 
         public void SetImage(string file)
         {
-            // A path containing a directory separator after its first character is used as given; any other
-            // name is resolved inside RESOURCE_PATH.
+            // A path containing a directory separator after its first character is used as given;
+            // any other name is resolved inside RESOURCE_PATH.
             if(file.IndexOf(System.IO.Path.DirectorySeparatorChar) > 0)
             {
                 Image = Image.FromFile(file);

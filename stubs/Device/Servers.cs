@@ -28,7 +28,14 @@ namespace VAEMDevice
             {
                 Close();
                 Thread.Sleep(1000);
-                if (!disposed) Listen();
+                try
+                {
+                    if (!disposed) Listen();
+                }
+                catch (SocketException e)
+                {
+                    Console.WriteLine("Cannot listen on " + device.Address + ":" + device.Port + ": " + e.Message);
+                }
             };
             Listen();
         }

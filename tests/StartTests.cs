@@ -102,6 +102,30 @@ namespace VAEM.Tests
         }
 
         [Fact]
+        public void ClosingAsksForUnsavedValuesThenDisconnectsAndSavesTheConnection()
+        {
+            using (TcpDevice device = new TcpDevice().Connect())
+            {
+                MethodInfo closing = typeof(CWindow).GetMethod("ClosingWindow", BindingFlags.NonPublic | BindingFlags.Instance);
+                MethodInfo closed = typeof(CWindow).GetMethod("CloseWindow", BindingFlags.NonPublic | BindingFlags.Instance);
+                FormClosingEventArgs close = new FormClosingEventArgs(CloseReason.UserClosing, false);
+                Gui.Do(() => Source.ActionEvents.valueChanged = true);
+                Gui.Post(() => closing.Invoke(Gui.Window, new object[] { Gui.Window, close }));
+                Assert.Contains(PropertyHelper.MSG_SAVE_VALUES, Gui.Dialog<CWarning>(PropertyHelper.LABEL_DISCARD));
+                Gui.WaitFor(() => !Gui.Get(() => Application.OpenForms.OfType<CWarning>().Any()));
+                Assert.False(close.Cancel);
+
+                Gui.Do(() => closed.Invoke(Gui.Window, new object[] { Gui.Window, EventArgs.Empty }));
+                Source.ActionEvents.isClosing = false;
+                Assert.False(Controller.IsConnected());
+                Properties.Setup.Default.Reload();
+                Assert.Equal(device.Device.Port.ToString(), Properties.Setup.Default.MODBUS_PORT_LAST_SELECTED);
+                Assert.Equal(PropertyHelper.LABEL_CONNECTION_TYPE_IP, Properties.Setup.Default.CONNECTION_LAST_SELECTED);
+                Assert.Equal(Properties.Settings.Default.RELEASE_NUMBER, Properties.Setup.Default.ACT_VERSION);
+            }
+        }
+
+        [Fact]
         public void ChosenLanguageIsSavedAndReadBack()
         {
             CComboBox languages = Gui.Field<CComboBox>(Gui.Canvas, "comboAvailableLanguages");

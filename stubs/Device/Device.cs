@@ -38,13 +38,7 @@ namespace VAEMDevice
         public Device(IPAddress address, int port, IEnumerable<int> absentValves)
         {
             this.absentValves = new HashSet<int>(absentValves);
-            for (int p = 0; p < ParameterIndex.Length; p++)
-            {
-                for (byte valve = 0; valve < 8; valve++)
-                {
-                    flash[Key(ParameterIndex[p], valve)] = objects[Key(ParameterIndex[p], valve)] = ParameterDefault[p];
-                }
-            }
+            LoadDefaults();
             foreach (ushort index in new ushort[] { 0x01, 0x0B, 0x0C, 0x0D, 0x10, 0x11, 0x2D })
             {
                 objects[Key(index, 0)] = 0;
@@ -63,6 +57,18 @@ namespace VAEMDevice
             objects[Key(0x36, 0)] = objects[Key(0x37, 0)] = (ulong)port;
             objects[Key(0x38, 0)] = objects[Key(0x39, 0)] = 1000;
             objects[Key(0x3C, 0)] = objects[Key(0x3D, 0)] = ToUInt32(address);
+        }
+
+        /// <summary>The factory parameters of every valve, in use and in flash.</summary>
+        void LoadDefaults()
+        {
+            for (int p = 0; p < ParameterIndex.Length; p++)
+            {
+                for (byte valve = 0; valve < 8; valve++)
+                {
+                    flash[Key(ParameterIndex[p], valve)] = objects[Key(ParameterIndex[p], valve)] = ParameterDefault[p];
+                }
+            }
         }
 
         static uint Key(ushort index, byte subindex)
@@ -154,9 +160,7 @@ namespace VAEMDevice
                 }
                 else if (index == 0x0D && value == 99999)
                 {
-                    for (int p = 0; p < ParameterIndex.Length; p++)
-                        for (byte valve = 0; valve < 8; valve++)
-                            flash[Key(ParameterIndex[p], valve)] = objects[Key(ParameterIndex[p], valve)] = ParameterDefault[p];
+                    LoadDefaults();
                 }
                 return true;
             }

@@ -40,6 +40,7 @@ namespace VAEM.Tests
             Properties.Setup.Default.Reload();
             Properties.Setup.Default.ELA_ACCEPTED = true;
             Properties.Setup.Default.ACT_VERSION = Properties.Settings.Default.RELEASE_NUMBER;
+            Properties.Setup.Default.GUI_LANG = "";
             Properties.Setup.Default.Save();
             Properties.Settings.Default["NETWORK_SCAN_ADDRESS"] = "127.0.0.1";
             Utils.LoadAvailableApplicationLanguages();

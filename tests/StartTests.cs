@@ -132,6 +132,7 @@ namespace VAEM.Tests
             Assert.Equal(new[] { PropertyHelper.LABEL_LANG_SYSTEM, "English (United States)" }, Gui.Get(() => languages.Items.Cast<string>().ToArray()));
             Gui.Post(() => languages.SelectedIndex = 1);
             Assert.Contains(PropertyHelper.MSG_CHANGE_GUI_LANG, Gui.Dialog<CInfo>());
+            Gui.WaitFor(() => Controller.UILang == "en-US");
             Gui.Do(PropertyHelper.SaveSettings);
             Properties.Setup.Default.Reload();
             Assert.Equal("en-US", Properties.Setup.Default.GUI_LANG);

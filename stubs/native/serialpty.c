@@ -8,13 +8,13 @@
 #define _GNU_SOURCE
 #include <dlfcn.h>
 #include <poll.h>
-#include <pthread.h>
 #include <stdarg.h>
 #include <sys/ioctl.h>
 #include <unistd.h>
 
-/* for each descriptor, the thread whose last FIONREAD on it found an empty terminal */
-static pthread_t empty_terminal[4096];
+/* for each thread, the terminal its last FIONREAD found empty (-1: none); kept per thread, as
+ * another thread's poll or FIONREAD of the same terminal must not take or clear it */
+static __thread int empty_terminal = -1;
 
 int ioctl(int fd, unsigned long request, ...)
 {
@@ -35,8 +35,8 @@ int ioctl(int fd, unsigned long request, ...)
             *(int *)arg = 0;
         return 0;
     }
-    if (request == FIONREAD && result == 0 && fd >= 0 && fd < 4096)
-        empty_terminal[fd] = *(int *)arg == 0 && isatty(fd) ? pthread_self() : 0;
+    if (request == FIONREAD && result == 0)
+        empty_terminal = *(int *)arg == 0 && isatty(fd) ? fd : -1;
     return result;
 }
 
@@ -46,9 +46,9 @@ int poll(struct pollfd *fds, nfds_t count, int timeout)
 
     if (!real)
         real = (int (*)(struct pollfd *, nfds_t, int))dlsym(RTLD_NEXT, "poll");
-    if (count == 1 && fds[0].fd >= 0 && fds[0].fd < 4096 && empty_terminal[fds[0].fd] == pthread_self())
+    if (count == 1 && fds[0].fd >= 0 && fds[0].fd == empty_terminal)
     {
-        empty_terminal[fds[0].fd] = 0;
+        empty_terminal = -1;
         fds[0].revents = POLLIN;
         return 1;
     }

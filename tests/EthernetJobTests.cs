@@ -88,6 +88,10 @@ namespace VAEM.Tests
 
                 Gui.Do(() => { ActionEvents.valueChanged = true; ActionEvents.SaveSettings(); });
                 Assert.False(ActionEvents.valueChanged);
+                Gui.Do(() => Row(0).cTau.Text = "");
+                Gui.Post(() => { ActionEvents.valueChanged = true; ActionEvents.SaveSettings(); });
+                Assert.Contains(PropertyHelper.MSG_PARAMETER_VALUE, Gui.Dialog<CError>());
+                Gui.WaitFor(() => Gui.Get(() => Gui.Texts(Gui.Window.cStatusBar).Any(t => t.EndsWith(PropertyHelper.LABEL_CONNECTED))));
                 Gui.Do(ActionEvents.ResetSettings);
                 Assert.Equal("100", Gui.Get(() => Row(0).cHoldingCurrent.Text));
                 Gui.Do(ActionEvents.RefreshData);

@@ -76,6 +76,26 @@ namespace VAEM.Tests
                 ulong voltage;
                 device.Device.Read(0x04, 5, out voltage);
                 Assert.Equal(12000u, voltage);
+
+                // A box that does not convert stops the update before the bootloader.
+                Gui.Do(() => { Controller.GetValve(0).cValve.cTau.Text = ""; ActionEvents.valueChanged = true; });
+                update = new Thread(() => { try { ActionEvents.FirmwareUpdate(Data("firmware.s37")); } catch (Exception e) { error = e; } });
+                update.Start();
+                Assert.Contains(PropertyHelper.MSG_PARAMETER_VALUE, Gui.Dialog<CError>());
+                Assert.True(update.Join(10000));
+                Assert.False(device.Device.Bootloader);
+                Gui.Do(() => { ActionEvents.ReadFlash(); ActionEvents.valueChanged = false; });
+
+                // A firmware under 100 bytes.
+                string small = Path.GetTempFileName();
+                File.WriteAllLines(small, new[] { "S00700005641454DCF", "S3150000800000000000000000000000000000000000006A", "S5030001FB" });
+                update = new Thread(() => { try { ActionEvents.FirmwareUpdate(small); } catch (Exception e) { error = e; } });
+                update.Start();
+                Assert.True(update.Join(120000));
+                Assert.Null(error);
+                Assert.Equal(16u, Controller.GetFirmwareDownloadCount());
+                Gui.WaitFor(() => Gui.Get(() => Gui.Field<ProgressBar>(Gui.Canvas, "progressFirmwareUpload").Value) == 100);
+                File.Delete(small);
             }
         }
 

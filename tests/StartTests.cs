@@ -29,6 +29,8 @@ namespace VAEM.Tests
                 CRichBox text = Gui.Controls(agreement).OfType<CRichBox>().Single();
                 CheckBox check = Gui.Controls(agreement).OfType<CheckBox>().Single();
                 Assert.False(check.Enabled);
+                // Only the <//> markers break lines; the file's own line breaks become spaces.
+                Assert.DoesNotContain("\n\n", text.Text);
                 Message scroll = Message.Create(text.Handle, 0x0115, IntPtr.Zero, IntPtr.Zero);
                 typeof(CRichBox).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(text, new object[] { scroll });
                 Assert.True(check.Enabled);

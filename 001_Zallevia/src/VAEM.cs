@@ -183,7 +183,11 @@ namespace Zallevia
 				// empty reply keeps polling until the deadline.
 				while (nIndex < 0)
 				{
-					PruefungString += RS232Device.RS232.ReadExisting();
+					// Under the port's lock, so a reply another thread is waiting for is not taken.
+					lock (Device_RS232._syncRoot)
+					{
+						PruefungString += RS232Device.RS232.ReadExisting();
+					}
 					if (nIndex > -1)
 					{
 						if (RS232Device.RS232.ReadChar() == (char)3)
@@ -318,7 +322,7 @@ namespace Zallevia
                 // With a 3000 ms read timeout, a missing acknowledgement ends in a
                 // TimeoutException, which is wrapped below.
                 RS232Device.RS232.ReadTimeout = 3000;
-                StreamReader reader;
+                StreamReader reader = null;
                 CRC_Calculation crc = new CRC_Calculation();
                 string line = null, streamAddress, addressByte;
                 uint EraseStartAddress = 0;
@@ -415,6 +419,10 @@ namespace Zallevia
                 {
                     throw new Exception("Download firmware error! " + ex.ToString());
                 }
+                finally
+                {
+                    reader?.Close();
+                }
             }
             else
             {
@@ -455,6 +463,10 @@ namespace Zallevia
                         nFirmwareSize = Convert.ToUInt32(sLastRecord.Substring(2, 2), 16) + Convert.ToUInt32(sLastRecord.Substring(4, 8), 16) - nBststartByte - (uint)5;
                     }
                 }
+            }
+            else
+            {
+                reader.Close();
             }
             return nFirmwareSize;
         }
@@ -921,7 +933,7 @@ namespace Zallevia
         /// <param name="WithTCPData">Parameters with or without TCP communication mode.</param>
         public void GetDataFromFDF(bool WithTCPData)
         {
-            System.IO.StreamReader reader;
+            System.IO.StreamReader reader = null;
             string lineData;
             string[] datas;
             try
@@ -1064,8 +1076,11 @@ namespace Zallevia
             {
                 throw new Exception("Error of getting VAEM data from Zallevia Data File! " + ex.Message);
             }
-            // Reached only on success; the reader stays open if an exception is rethrown.
-            reader.Dispose();
+            finally
+            {
+                // Closed on success and when an exception is rethrown.
+                reader?.Dispose();
+            }
         }
         //
         /// <summary>

@@ -34,9 +34,9 @@ namespace VAEM
             this.Size = new Size(CWindow.GetInstance().ClientSize.Width, this.cStatus.Height + PropertyHelper.SPACE);
             this.Location = new Point(0, CWindow.GetInstance().ClientSize.Height - this.Height);
 
-            // The width left after three gaps is split 3:1 between status and status word, e.g.
-            // 800 wide with a gap of 10 gives 577 and 192.
-            this.cStatus.Width = (this.Width - (3 * PropertyHelper.SPACE)) / 4 * 3;
+            // The width left after three gaps and the connection type is split 3:1 between status
+            // and status word, e.g. 800 wide with a gap of 10 and a type 60 wide gives 531 and 177.
+            this.cStatus.Width = (this.Width - (3 * PropertyHelper.SPACE) - cConnectionType.Width) / 4 * 3;
             this.cStatus.Location = new Point(PropertyHelper.SPACE, (this.Height - cStatus.Height) / 2);
 
             this.cConnectionType.Location = new Point(cStatus.Location.X + cStatus.Width + PropertyHelper.SPACE, (this.Height - cConnectionType.Height) / 2);
@@ -44,7 +44,7 @@ namespace VAEM
             this.cConnectionType.BackColor = PropertyHelper.COLOR_HIGHLIGHT;
             this.cConnectionType.TextAlign = ContentAlignment.MiddleCenter;
 
-            this.cStatusword.Width = (this.Width - (3 * PropertyHelper.SPACE)) / 4; ;
+            this.cStatusword.Width = (this.Width - (3 * PropertyHelper.SPACE) - cConnectionType.Width) / 4; ;
             this.cStatusword.Location = new Point(cConnectionType.Location.X + cConnectionType.Width + PropertyHelper.SPACE, (this.Height - cStatusword.Height) / 2);
 
             ShowStatusword(false);

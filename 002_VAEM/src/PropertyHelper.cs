@@ -318,6 +318,7 @@ namespace VAEM
             LABEL_ETHERNET = Resources.LABEL_ETHERNET;
             LABEL_ETHERNET_INFO = Resources.LABEL_ETHERNET_INFO;
             LABEL_EXTERNAL_START = Resources.LABEL_EXTERNAL_START;
+            LABEL_FACTOR = Resources.LABEL_FACTOR;
             LABEL_FAULT = Resources.LABEL_FAULT;
             LABEL_FIRMWARE_INFO = Resources.LABEL_FIRMWARE_INFO + ": ";
             LABEL_GUI_LANGUAGE = Resources.LABEL_GUI_LANGUAGE + ": ";
@@ -510,15 +511,22 @@ namespace VAEM
         #region UTILITIES
 
         /// <summary>
-        /// Builds a font from the bundled font files. A new PrivateFontCollection is created and
-        /// both files are loaded on every call, so each of the six fonts built at start-up loads
-        /// them again. Only the first family in the collection is used for every style.
+        /// The bundled font files, loaded once by the first LoadFonts call.
+        /// </summary>
+        private static System.Drawing.Text.PrivateFontCollection pfc;
+
+        /// <summary>
+        /// Builds a font from the bundled font files. Only the first family in the collection is
+        /// used for every style.
         /// </summary>
         public static Font LoadFonts(string fontType)
         {
-            var pfc = new System.Drawing.Text.PrivateFontCollection();
-            pfc.AddFontFile(RESOURCE_PATH + "Meplfb_.ttf");
-            pfc.AddFontFile(RESOURCE_PATH + "Meplfr_.ttf");
+            if (pfc == null)
+            {
+                pfc = new System.Drawing.Text.PrivateFontCollection();
+                pfc.AddFontFile(RESOURCE_PATH + "Meplfb_.ttf");
+                pfc.AddFontFile(RESOURCE_PATH + "Meplfr_.ttf");
+            }
 
             // The sizes are in points: 7 for small, 9 for body text and 13 and 18 for the
             // headings. Any unknown fontType falls through to the 9-point regular font below

@@ -4,9 +4,11 @@
  * - a ReadExisting that returns at once: Mono waits for data up to the read timeout and then
  *   throws, where .NET returns an empty string. After a terminal reports no bytes waiting
  *   (FIONREAD of 0), the same thread's next single poll of it reports it readable, so the read
- *   of 0 bytes returns. */
+ *   of 0 bytes returns. A read of a terminal that another thread has just emptied, which fails
+ *   with EAGAIN and which Mono throws as an IOException, returns 0 bytes as well. */
 #define _GNU_SOURCE
 #include <dlfcn.h>
+#include <errno.h>
 #include <poll.h>
 #include <stdarg.h>
 #include <sys/ioctl.h>
@@ -53,4 +55,21 @@ int poll(struct pollfd *fds, nfds_t count, int timeout)
         return 1;
     }
     return real(fds, count, timeout);
+}
+
+ssize_t read(int fd, void *buffer, size_t count)
+{
+    static ssize_t (*real)(int, void *, size_t);
+    ssize_t result;
+
+    if (!real)
+        real = (ssize_t (*)(int, void *, size_t))dlsym(RTLD_NEXT, "read");
+    result = real(fd, buffer, count);
+    if (result < 0 && errno == EAGAIN)
+    {
+        if (isatty(fd))
+            return 0;
+        errno = EAGAIN;
+    }
+    return result;
 }

@@ -39,8 +39,9 @@ namespace VAEM.Controls
         {
             IPAddress address;
 
-            // Returns null for any text that is not a parseable address.
-            if (IPAddress.TryParse(this.Text, out address))
+            // Returns null for any text that is not a parseable address of four dotted parts; a
+            // short form such as "10.1" would otherwise be taken as 10.0.0.1.
+            if (IPAddress.TryParse(this.Text, out address) && this.Text.Split('.').Length == 4)
             {
                 return address;
             }

@@ -60,6 +60,8 @@ namespace VAEM.Controls
             SolidBrush separator = new SolidBrush(PropertyHelper.COLOR_SEPARATOR);
             Graphics g = CreateGraphics();
             g.FillRectangle(separator,0, Height - 1, Width, 1);
+            g.Dispose();
+            separator.Dispose();
         }
         #endregion
     }

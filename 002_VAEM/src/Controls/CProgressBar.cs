@@ -49,7 +49,7 @@ namespace VAEM.Controls
             SolidBrush progressColor = new SolidBrush(PropertyHelper.COLOR_PROGRESS);
             SolidBrush brush         = new SolidBrush(PropertyHelper.COLOR_TEXT);
 
-            Rectangle progressRect = eventArg.ClipRectangle;
+            Rectangle progressRect = this.ClientRectangle;
             Font      text         = PropertyHelper.FONT_SMALL;
 
             // The fill is scaled by Value/Maximum and shrunk by 4 pixels to sit inside a 2-pixel
@@ -59,7 +59,7 @@ namespace VAEM.Controls
 
             if (ProgressBarRenderer.IsSupported)
             {
-                ProgressBarRenderer.DrawHorizontalBar(eventArg.Graphics, eventArg.ClipRectangle);
+                ProgressBarRenderer.DrawHorizontalBar(eventArg.Graphics, this.ClientRectangle);
             }
 
             eventArg.Graphics.FillRectangle(progressColor, 2, 2, progressRect.Width, progressRect.Height);
@@ -74,6 +74,8 @@ namespace VAEM.Controls
             
                 graphics.DrawString(percent.ToString() + "%", text, brush, point);
             }
+            progressColor.Dispose();
+            brush.Dispose();
         }
     }
 }

@@ -134,10 +134,12 @@ namespace VAEM.Controls
 
             Int32 mark, start;
             String buffer = "";
+            // The length of a span as shown: the tags of other kinds still inside it are not counted.
+            Int32 Shown(Int32 end) => Regex.Replace(buffer.Substring(mark + 3, end - mark - 3), "</?[hbius]>", "").Length;
 
             // Source line breaks become spaces, so only the explicit <//> marker starts a new line
-            // and </> becomes a tab.
-            this.Text = this.Text.Replace("\r\n", " ");
+            // and </> becomes a tab. The box may hold a break as "\r\n" or as a bare "\n".
+            this.Text = this.Text.Replace("\r\n", " ").Replace("\n", " ");
             this.Text = this.Text.Replace(BREAK_LINE, "\n");
             this.Text = this.Text.Replace("\n ", "\n");
             this.Text = this.Text.Replace(BREAK_LINE2, "\t");
@@ -167,30 +169,30 @@ namespace VAEM.Controls
                 {
                     case 'h':
                         start = Regex.Match(buffer, U_HEADER).Index;
-                        // The length subtracts 3 for the opening tag; for "<b>ab</b>" at 0 the
-                        // close sits at 5, giving a selection of 2.
-                        this.Select(mark, start-mark-3);
+                        // The length leaves out the opening tag and any inner tags; for
+                        // "<b>ab</b>" at 0 the close sits at 5, giving a selection of 2.
+                        this.Select(mark, Shown(start));
                         this.SelectionFont = PropertyHelper.FONT_TOPIC;
                         break;
                     case 'b':
                         start = Regex.Match(buffer, U_BOLD).Index;
-                        this.Select(mark, start - mark - 3);
+                        this.Select(mark, Shown(start));
                         this.SelectionFont = new Font(this.Font, FontStyle.Bold);
                         break;
                     case 'i':
                         start = Regex.Match(buffer, U_ITALIC).Index;
-                        this.Select(mark, start - mark - 3);
+                        this.Select(mark, Shown(start));
                         this.SelectionFont = new Font(this.Font, FontStyle.Italic);
                         break;
                     case 'u':
                         start = Regex.Match(buffer, U_UNDER_LINE).Index;
-                        this.Select(mark, start - mark - 3);
+                        this.Select(mark, Shown(start));
                         this.SelectionFont = new Font(this.Font, FontStyle.Underline);
                         break;
 
                     case 's':
                         start = Regex.Match(buffer, U_STRIKE_LINE).Index;
-                        this.Select(mark, start - mark - 3);
+                        this.Select(mark, Shown(start));
                         this.SelectionFont = new Font(this.Font, FontStyle.Strikeout);
                         break;
                     default:

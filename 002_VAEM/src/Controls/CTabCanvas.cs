@@ -1076,7 +1076,8 @@ namespace VAEM.Controls
         public void UpdateInfo()
         {
             // The firmware page is rebuilt from scratch on each call. Its old controls are
-            // removed, and only the heading remains when not connected.
+            // disposed and removed, and only the heading remains when not connected.
+            foreach (Control control in pageFirmware.Controls.Cast<Control>().ToArray()) control.Dispose();
             pageFirmware.Controls.Clear();
             ResetObjectAnalyzer();
             labelDeviceInfo = new CLabel(PropertyHelper.LABEL_DEVICE_INFO, PropertyHelper.FONT_HEADING);
@@ -1409,7 +1410,7 @@ namespace VAEM.Controls
             if (traceData != null && traceData.Length != 0)
             {
                 // Fill series
-                for (int i = 1; i < traceData.Length; i++)
+                for (int i = 0; i < traceData.Length; i++)
                 {
                     seriesArea.Points.AddXY((i) * 0.2, traceData[i]);
                     seriesBorder.Points.AddXY((i) * 0.2, traceData[i]);
@@ -1923,7 +1924,7 @@ namespace VAEM.Controls
                 // The port is read once here only to detect bad input, and read again for the call
                 // below. An invalid address or port shows one combined error and no connection is
                 // attempted.
-                if (!IPAddress.TryParse(aboxIpAddress.Text, out IPAddress ip))
+                if (aboxIpAddress.GetIPAddress() == null)
                 {
                     isError = true;
                 }
@@ -2024,7 +2025,8 @@ namespace VAEM.Controls
             if (ActionEvents.addressChanged)
             {
                 // Validate input
-                if (!IPAddress.TryParse(aboxIpAddressNew.Text, out IPAddress ip))
+                IPAddress ip = aboxIpAddressNew.GetIPAddress();
+                if (ip == null)
                 {
                     isError = true;
                     aboxIpAddressNew.BackColor = PropertyHelper.COLOR_ERROR;

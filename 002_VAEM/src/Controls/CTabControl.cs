@@ -182,6 +182,7 @@ namespace VAEM.Controls
                     }
                 }
             }
+            g.Dispose();
         }
 
         /// <summary>
@@ -211,6 +212,7 @@ namespace VAEM.Controls
                 {
                     SolidBrush line = new SolidBrush(PropertyHelper.COLOR_HIGHLIGHT);
                     g.FillRectangle(line, new Rectangle(GetTabRect(i).X, GetTabRect(i).Y + GetTabRect(i).Height - 3, GetTabRect(i).Width, 3));
+                    line.Dispose();
                     TextRenderer.DrawText(g, TabPages[i].Text, TabPages[i].Font, GetTabRect(i), PropertyHelper.COLOR_HIGHLIGHT, PropertyHelper.COLOR_MENU);
                 }
                 #endregion
@@ -264,6 +266,7 @@ namespace VAEM.Controls
                     }
                 }
             }
+            g.Dispose();
         }
 
         protected void OnMouseLeave(object sender, EventArgs eventArg)
@@ -283,6 +286,7 @@ namespace VAEM.Controls
                     }
                 }
             }
+            g.Dispose();
         }
 
         private void OnMouseMove(object sender, MouseEventArgs eventArgs)
@@ -293,6 +297,8 @@ namespace VAEM.Controls
             // Check if the current position overlaps with the last active rectangle to skip this loop if possible
             if (!lastRect.IntersectsWith(hover))
             {
+                // Forgotten until a tab is hit again, so coming back to the same tab redraws it.
+                lastRect = Rectangle.Empty;
                 for (int i = 0; i < TabCount; i++)
                 {
                     if (TabPages[i] != SelectedTab)
@@ -312,6 +318,7 @@ namespace VAEM.Controls
                     }
                 }
             }
+            g.Dispose();
         }
 
         protected void OnIndexChanged(object sender, EventArgs eventArg)

@@ -119,14 +119,13 @@ namespace VAEM.Controls
         {
             cCheck.Checked = false;
 
-            // cStartDelayTime is not cleared here, unlike the other six boxes, so its text
-            // survives a reset.
             cRatedVoltage.Clear();
             cInrushCurrent.Clear();
             cHoldingCurrent.Clear();
             cTau.Clear();
             cInrushTime.Clear();
             cActuationTime.Clear();
+            cStartDelayTime.Clear();
         }
 
         public void SetStatus()

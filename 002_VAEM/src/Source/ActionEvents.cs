@@ -546,15 +546,24 @@ namespace VAEM.Source
         public static void SaveSettings()
         {
             // Writes only when something changed. WriteFlash pushes the text box values, and
-            // SaveFlash then persists them.
+            // SaveFlash then persists them. A box whose text does not convert shows the parameter
+            // message, and nothing is saved to flash.
             if (valueChanged)
             {
                 Cursor.Current = Cursors.WaitCursor;
                 cWindow.UpdateStatus(PropertyHelper.LABEL_SAVING_FLASH);
-                WriteFlash();
-                SaveFlash();
-                valueChanged = false;
-                cWindow.HighlightSaveFlash(false);
+                try
+                {
+                    WriteFlash();
+                    SaveFlash();
+                    valueChanged = false;
+                    cWindow.HighlightSaveFlash(false);
+                }
+                catch (Exception exception) when (exception is FormatException || exception is OverflowException)
+                {
+                    cError = new CError(PropertyHelper.MSG_PARAMETER_VALUE);
+                    cError.ShowDialog();
+                }
                 cWindow.UpdateStatus(PropertyHelper.LABEL_CONNECTED);
                 Cursor.Current = Cursors.Default;
             }
@@ -955,12 +964,35 @@ namespace VAEM.Source
 
             if (valueChanged)
             {
+                Boolean invalidValues = false;
                 cWindow.Invoke((MethodInvoker)(() =>
                 {
                     cWindow.UpdateStatus(PropertyHelper.LABEL_SAVING_FLASH);
                     cWindow.HighlightSaveFlash(false);
+                    // The boxes are read on the UI thread. A value that does not convert ends the
+                    // update here, before the bootloader is started.
+                    try
+                    {
+                        WriteFlash();
+                    }
+                    catch (Exception exception) when (exception is FormatException || exception is OverflowException)
+                    {
+                        invalidValues = true;
+                    }
                 }));
-                WriteFlash();
+                if (invalidValues)
+                {
+                    isUpdating = false;
+                    cWindow.Invoke((MethodInvoker)(() =>
+                    {
+                        cWindow.HighlightSaveFlash(true);
+                        cWindow.UpdateStatus(PropertyHelper.LABEL_CONNECTED);
+                        cWindow.Cursor = Cursors.Default;
+                        cError = new CError(PropertyHelper.MSG_PARAMETER_VALUE);
+                        cError.ShowDialog();
+                    }));
+                    return;
+                }
                 SaveFlash();
                 valueChanged = false;
                 cWindow.Invoke((MethodInvoker)(() => cWindow.HighlightSaveFlash(false)));
@@ -1087,7 +1119,7 @@ namespace VAEM.Source
                 invalidData = true;
                 Controller.LoadDefaults();
                 CheckValves();
-                ReadFlash();
+                cWindow.Invoke((MethodInvoker)ReadFlash);
                 SaveFlash();
             }
 
@@ -1119,7 +1151,7 @@ namespace VAEM.Source
             if (isBootloader)
             {
                 CheckValves();
-                ReadFlash();
+                cWindow.Invoke((MethodInvoker)ReadFlash);
                 cWindow.Invoke((MethodInvoker)(() =>
                 {
                     cWindow.UpdateTraceValve();
@@ -1164,9 +1196,10 @@ namespace VAEM.Source
             UInt32 firmwareCount = 0;
             UInt32 firmwareSize = Controller.GetFirmwareDownloadSize();
             // Progress is reported in hundredths of the firmware size, e.g. 51200 bytes gives a
-            // step of 512, so 25600 bytes downloaded shows 50. A firmware size under 100 gives a
-            // step of 0, and the division below then throws on the UI thread.
-            UInt32 step = firmwareSize / 100;
+            // step of 512, so 25600 bytes downloaded shows 50. For a size under 100 the step is a
+            // fraction of a byte (a size not yet read, 0, counts as 1), and the value shown is at
+            // most the bar's 100.
+            Double step = Math.Max(firmwareSize, 1) / 100.0;
 
             cWindow.Invoke((MethodInvoker)(() =>
             {
@@ -1181,7 +1214,7 @@ namespace VAEM.Source
                 cWindow.Invoke((MethodInvoker)(() =>
                 {
                     cWindow.UpdateFirmwareDownloadCount(firmwareCount);
-                    cWindow.ProgressIncrement(firmwareCount/step);
+                    cWindow.ProgressIncrement((UInt32)Math.Min(firmwareCount/step, 100));
                 }));
                 Thread.Sleep(500);
             }

@@ -87,6 +87,7 @@ namespace VAEM.Tests
                 Gui.Do(() => { ActionEvents.ReadFlash(); ActionEvents.valueChanged = false; });
 
                 // A firmware under 100 bytes.
+                Gui.Do(() => Gui.Window.cMenuBar.cTabControl.SelectedIndex = 4);
                 string small = Path.GetTempFileName();
                 File.WriteAllLines(small, new[] { "S00700005641454DCF", "S3150000800000000000000000000000000000000000006A", "S5030001FB" });
                 update = new Thread(() => { try { ActionEvents.FirmwareUpdate(small); } catch (Exception e) { error = e; } });
@@ -94,7 +95,8 @@ namespace VAEM.Tests
                 Assert.True(update.Join(120000));
                 Assert.Null(error);
                 Assert.Equal(16u, Controller.GetFirmwareDownloadCount());
-                Gui.WaitFor(() => Gui.Get(() => Gui.Field<ProgressBar>(Gui.Canvas, "progressFirmwareUpload").Value) == 100);
+                // The progress thread lives to hide the progress on the System info page again.
+                Gui.WaitFor(() => !Gui.Get(() => Gui.Field<Panel>(Gui.Canvas, "panelFirmware").Visible));
                 File.Delete(small);
             }
         }

@@ -1076,9 +1076,10 @@ namespace VAEM.Controls
         public void UpdateInfo()
         {
             // The firmware page is rebuilt from scratch on each call. Its old controls are
-            // disposed and removed, and only the heading remains when not connected.
-            foreach (Control control in pageFirmware.Controls.Cast<Control>().ToArray()) control.Dispose();
+            // removed and disposed, and only the heading remains when not connected.
+            Control[] oldControls = pageFirmware.Controls.Cast<Control>().ToArray();
             pageFirmware.Controls.Clear();
+            foreach (Control control in oldControls) control.Dispose();
             ResetObjectAnalyzer();
             labelDeviceInfo = new CLabel(PropertyHelper.LABEL_DEVICE_INFO, PropertyHelper.FONT_HEADING);
             labelDeviceInfo.Location = WorkspaceRectangle.Location;

@@ -306,37 +306,30 @@ namespace VAEM
             return vaem.GetTcpTimeoutSoll();
         }
 
-        // 02:01
         public static ushort GetRatedVoltage(byte id)
         {
             return vaem.GetRatedVoltage(id);
         }
-        // 02:02
         public static ushort GetInrushCurrent(byte id)
         {
             return vaem.GetInrushCurrent(id);
         }
-        // 02:03
         public static ushort GetHoldingCurrent(byte id)
         {
             return vaem.GetHoldingCurrent(id);
         }
-        // 02:04
         public static uint GetActuationTime(byte id)
         {
             return vaem.GetActuationTime(id);
         }
-        // 02:05
         public static uint GetInrushTime(byte id)
         {
             return vaem.GetInrushTime(id);
         }
-        // 02:09
         public static uint GetTau(byte id)
         {
             return vaem.GetTau(id);
         }
-        // 02:10
         public static uint GetDelayTime(byte id)
         {
             return vaem.GetDelayTime(id);
@@ -438,12 +431,10 @@ namespace VAEM
             vaem.SaveDataToFDF(withTCPData);
         }
 
-        // 40:03
         public static void SetControlword(Controlword ctrlwrd)
         {
         }
 
-        // 42:02
         public static Statusword GetStatusword()
         {
             // The status word is rebuilt as a 16-bit value, so a source value above 65535 makes
@@ -451,37 +442,31 @@ namespace VAEM
             return new Statusword(Convert.ToUInt16(vaem.StatusWordBits.StatusWordBits));
         }
 
-        // 64:01
         public static uint GetZalleviaPartNumber()
         {
             return vaem.GetZalleviaPartNumber();
         }
 
-        // 64:03
         public static string GetProductKey()
         {
             return vaem.ProductKey;
         }
 
-        // 64:06:02
         public static ushort GetFirmwareVersionMajor()
         {
             return vaem.GetFirmwareVersionMajor();
         }
 
-        // 64:06:03
         public static ushort GetFirmwareVersionMinor()
         {
             return vaem.GetFirmwareVersionMinor();
         }
 
-        // 64:06:04
         public static ushort GetFirmwareVersionPatch()
         {
             return vaem.GetFirmwareVersionPatch();
         }
 
-        // 64:07
         public static uint GetProductType()
         {
             return vaem.GetProductType();
@@ -562,7 +547,6 @@ namespace VAEM
 
         #region RUNTIME COMMANDS AND METHODS
 
-        // 40:01
         public static void StartValves()
         {
             if (IsConnected())
@@ -577,7 +561,6 @@ namespace VAEM
             }
         }
 
-        // 40:01
         public static void StopValves()
         {
             // The non-short-circuit & still calls IsConnected, but the result matches &&.
@@ -588,7 +571,6 @@ namespace VAEM
             }
         }
 
-        // 46:01
         public static void SelectTraceData(byte id)
         {
             if (IsConnected())
@@ -597,7 +579,6 @@ namespace VAEM
             }
         }
 
-        // 2B:0C
         public static byte RequestTraceValve()
         {
             byte id = 0;
@@ -614,7 +595,6 @@ namespace VAEM
             return id;
         }
 
-        // 40:04
         public static void SetOperationMode(int mode)
         {
             if (IsConnected())
@@ -624,7 +604,6 @@ namespace VAEM
             }
         }
 
-        // 40:04
         public static int GetOperationMode()
         {
             if (IsConnected())
@@ -638,7 +617,6 @@ namespace VAEM
             }
         }
 
-        // 40:06
         public static void SetErrorHandling(int mode)
         {
             if (IsConnected())
@@ -647,7 +625,6 @@ namespace VAEM
             }
         }
 
-        // 40:06
         public static int GetErrorHandling()
         {
             if (IsConnected())
@@ -660,7 +637,6 @@ namespace VAEM
             }
         }
 
-        // 46:02
         public static ushort[] GetTraceData()
         {
             if (IsConnected())
@@ -682,7 +658,6 @@ namespace VAEM
             }
         }
 
-        // 40:01
         public static void ResetError()
         {
             if (IsConnected())

@@ -22,28 +22,24 @@ namespace VAEM
             return SerialPort.GetPortNames();
         }
 
-        // 40:04
         public static string[] GetOperationModes()
         {
             string[] OMs = new string[] { PropertyHelper.LABEL_INTERNAL_START, PropertyHelper.LABEL_EXTERNAL_START, PropertyHelper.LABEL_MANUAL_TRIGGER };
             return OMs;
         }
 
-        // 40:06
         public static string[] GetErrorHandlingStates()
         {
             string[] EHS = new string[] { PropertyHelper.LABEL_ENABLED, PropertyHelper.LABEL_DISABLED };
             return EHS;
         }
 
-        // 50:02, 50:03
         public static string[] GetDataTypes()
         {
             string[] datatypes = new string[] { PropertyHelper.LABEL_UINT08, PropertyHelper.LABEL_UINT16, PropertyHelper.LABEL_UINT32, PropertyHelper.LABEL_UINT64 };
             return datatypes;
         }
 
-        // 46:02
         public static string[] GetTraceValves()
         {
             string[] traceValves = new string[PropertyHelper.VALVES];
@@ -70,7 +66,6 @@ namespace VAEM
             return false;
         }
 
-        // 00
         public static string ByteToBinary(byte value)
         {
             string bin = Convert.ToString(value, 2).PadLeft(8, '0');
@@ -83,7 +78,6 @@ namespace VAEM
             return result;
         }
 
-        // 01, Task:50 Bit:0
         public static string UInt16ToBinary(ushort value)
         {
             string bin = Convert.ToString(value, 2).PadLeft(16, '0');
@@ -113,7 +107,6 @@ namespace VAEM
             return result;
         }
 
-        // 64:04
         public static string ULongToMAC(ulong address)
         {
             // Formatted as 12 hex digits so the regex always finds six pairs; a value above 48

@@ -440,7 +440,7 @@ namespace Zallevia
             // UInt32.MaxValue means the size could not be worked out: the first line is not S0,
             // the second is not S3, or the second-to-last line does not start with S503.
             uint nFirmwareSize = UInt32.MaxValue;
-            uint nBststartByte;
+            uint nFirstRecordAddress;
             string line = "";
             System.IO.StreamReader reader = System.IO.File.OpenText(addressFWfile);
             line = reader.ReadLine();
@@ -450,7 +450,7 @@ namespace Zallevia
                 reader.Close();
                 if (line.IndexOf("S3") == 0)
                 {
-                    nBststartByte = Convert.ToUInt32(line.Substring(4, 8), 16);
+                    nFirstRecordAddress = Convert.ToUInt32(line.Substring(4, 8), 16);
                     // Takes the last two lines reversed: First() is the last line and Last() is
                     // the line before it, which is taken to be the final data record.
                     var lastTwoStrings = System.IO.File.ReadAllLines(addressFWfile).Reverse().Take(2);
@@ -460,7 +460,7 @@ namespace Zallevia
                         // Size = last record start + (count - 5) - first start. Example: the first
                         // record at 0x8000, the last at 0x9000 with count 0x15 gives 0x1000 + 16 =
                         // 4112 bytes.
-                        nFirmwareSize = Convert.ToUInt32(sLastRecord.Substring(2, 2), 16) + Convert.ToUInt32(sLastRecord.Substring(4, 8), 16) - nBststartByte - (uint)5;
+                        nFirmwareSize = Convert.ToUInt32(sLastRecord.Substring(2, 2), 16) + Convert.ToUInt32(sLastRecord.Substring(4, 8), 16) - nFirstRecordAddress - (uint)5;
                     }
                 }
             }
@@ -1023,7 +1023,7 @@ namespace Zallevia
                         lineData = reader.ReadLine();
                         datas = lineData.Split(';');
                         bool[] bValves = new bool[8];
-                        byte[] conectedValves = new byte[1];
+                        byte[] connectedValves = new byte[1];
                         for (byte i = 0; i < 8; i++)
                         {
                             // Convert.ToBoolean accepts the "True"/"False" text written by
@@ -1032,8 +1032,8 @@ namespace Zallevia
                         }
                         // BitArray puts valve 1 in bit 0, matching Bit00_Valve1 on save.
                         System.Collections.BitArray bitValve = new System.Collections.BitArray(bValves);
-                        bitValve.CopyTo(conectedValves, 0);
-                        this.ConnectedValves.ConnectedValves = (ConnectedValves)conectedValves[0];
+                        bitValve.CopyTo(connectedValves, 0);
+                        this.ConnectedValves.ConnectedValves = (ConnectedValves)connectedValves[0];
                     }
                     else if (lineData.LastIndexOf("Error handling") > 0)
                     {

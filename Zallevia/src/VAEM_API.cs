@@ -982,7 +982,7 @@ namespace Zallevia
                 {
                     _ConnectedValves = value;
                     // The mask is truncated to one byte, matching the 8-bit register.
-                    byte _c = (byte)_ConnectedValves;
+                    byte valveMask = (byte)_ConnectedValves;
                     // When disconnected the value is kept only in the local field and nothing is
                     // written. Later reads still go to the device.
                     if (parent._objectDevice.IsConnected == true)
@@ -992,7 +992,7 @@ namespace Zallevia
                         // class's lock.
                         lock (Device_RS232._syncRoot)
                         {
-                            parent._objectDevice.SetValueUint08((byte)VAEM_IDX_DeviceDefinitions.ConnectedValves, 0, _c);
+                            parent._objectDevice.SetValueUint08((byte)VAEM_IDX_DeviceDefinitions.ConnectedValves, 0, valveMask);
                             // Wakes any threads waiting on the same lock object after the write.
                             System.Threading.Monitor.PulseAll(Device_RS232._syncRoot);
                         }
@@ -1159,14 +1159,14 @@ namespace Zallevia
                 set
                 {
                     _ControlWordBits = value;
-                    UInt16 _c = (UInt16)_ControlWordBits;
+                    UInt16 controlWord = (UInt16)_ControlWordBits;
                     // When disconnected the command is dropped silently, apart from updating the
                     // local field.
                     if (parent._objectDevice.IsConnected == true)
                     {
                         lock (Device_RS232._syncRoot)
                         {
-                            parent._objectDevice.SetValueUint16((byte)VAEM_IDX_Process.ControlWord, 0, _c);
+                            parent._objectDevice.SetValueUint16((byte)VAEM_IDX_Process.ControlWord, 0, controlWord);
                             // Busy-waits about 10 ms while holding the shared lock, so the next
                             // command cannot be sent within that time. DateTime.Now resolution is
                             // coarse, often around 15 ms, so the actual wait varies.

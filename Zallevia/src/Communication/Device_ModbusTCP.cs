@@ -58,59 +58,59 @@ namespace Zallevia.Communication
         {
             // Binding a fixed local port means a second search running at the same time fails here
             // with a socket exception.
-            UdpClient udpClint = new UdpClient(61852);
+            UdpClient udpClient = new UdpClient(61852);
             IPEndPoint endPoint = new IPEndPoint(SearchDeviceinNetAddress, 0x1d54);
-            udpClint.Client.ReceiveTimeout = SearchDeviceinNetTimeout;
+            udpClient.Client.ReceiveTimeout = SearchDeviceinNetTimeout;
             IPEndPoint remoteEP = null;
             List<DeviceInNet> listDevicesInNetwork = new List<DeviceInNet>();
 
-            Byte[] controlValve = new Byte[0xff];
+            Byte[] frame = new Byte[0xff];
             byte[] header = Encoding.ASCII.GetBytes(sHeader);
             // The header text must fit in the first 12 bytes, or the marker bytes written below
             // overwrite its tail. Text longer than 255 bytes makes Array.Copy throw.
-            Array.Copy(header, controlValve, header.Length);
+            Array.Copy(header, frame, header.Length);
             //Idenitify Broadcast
-            controlValve[12] = 0x01;
-            controlValve[13] = 0x10;
+            frame[12] = 0x01;
+            frame[13] = 0x10;
             //Fill unused Spaces
-            for (int i = 0; i < 8; i++) controlValve[18 + i] = 0xff;
+            for (int i = 0; i < 8; i++) frame[18 + i] = 0xff;
 
             // The full 255-byte buffer is sent whatever the header length is. Unwritten bytes stay
             // zero.
-            udpClint.Send(controlValve, 0xff, endPoint);
+            udpClient.Send(frame, 0xff, endPoint);
 
             while (true)
             {
             
-                DeviceInNet temp = new DeviceInNet();
+                DeviceInNet device = new DeviceInNet();
 
                 try
                 {
-                    controlValve = udpClint.Receive(ref remoteEP);
+                    frame = udpClient.Receive(ref remoteEP);
                     // Only replies with this marker byte are kept. Other datagrams on the port are
                     // skipped and the loop keeps waiting.
-                    if (controlValve[13] == 0x90)
+                    if (frame[13] == 0x90)
                     {
                         // Assembles the eight bytes at offsets 18..25 with byte 25 as the most
                         // significant. For example, if byte 25 is 0x01 and all the others are
                         // zero, the result is 0x0100000000000000.
-                        for (int i = 0; i < 8; i++) temp.MACaddress = (temp.MACaddress << 8) + controlValve[25 - i];
+                        for (int i = 0; i < 8; i++) device.MACaddress = (device.MACaddress << 8) + frame[25 - i];
                         // Marshal.SizeOf of the struct sets how many bytes are copied from offset
                         // 32. A reply shorter than 32 + size makes Marshal.Copy throw, and the
                         // catch below then ends the whole search.
-                        int _structSize = Marshal.SizeOf(temp.ConnectionInfo);
+                        int _structSize = Marshal.SizeOf(device.ConnectionInfo);
 
                         IntPtr _pNewDetails = Marshal.AllocHGlobal(_structSize);
-                        Marshal.Copy(controlValve, 32, _pNewDetails, _structSize);
-                        temp.ConnectionInfo = (DeviceInNet.StructOfConnectionInfo)Marshal.PtrToStructure(_pNewDetails, typeof(DeviceInNet.StructOfConnectionInfo));
+                        Marshal.Copy(frame, 32, _pNewDetails, _structSize);
+                        device.ConnectionInfo = (DeviceInNet.StructOfConnectionInfo)Marshal.PtrToStructure(_pNewDetails, typeof(DeviceInNet.StructOfConnectionInfo));
                         Marshal.FreeHGlobal(_pNewDetails);
 
-                        listDevicesInNetwork.Add(temp);
+                        listDevicesInNetwork.Add(device);
                     }
                 }
                 catch
                 {
-                    udpClint.Close();
+                    udpClient.Close();
                     break;
                 }
             }

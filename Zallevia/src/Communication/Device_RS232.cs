@@ -90,12 +90,12 @@ namespace Zallevia.Communication
             {
                 string gotString = "";
                 string tempValue = "";
-                int indexcomponentSensor = -1;
+                int indexValue = -1;
                 // This is always -1 because the string is empty, so the loop below runs at least
                 // once.
-                int indexpp = gotString.LastIndexOf(">");
+                int indexPrompt = gotString.LastIndexOf(">");
 
-                //writing the command in the componentsensors
+                //writing the command to the device
                 RS232.Write("RU64:I" + index.ToString() + "S" + subindex.ToString());
                 //Terminating message
                 RS232.Write(new byte[] { 0x0d }, 0, 1);
@@ -104,10 +104,10 @@ namespace Zallevia.Communication
                 DateTime timeout = DateTime.Now.AddMilliseconds(2000);
                 // A busy-poll with a 2 s deadline. A timeout closes the port for every caller, not
                 // just this request.
-                while (indexpp < 0)
+                while (indexPrompt < 0)
                 {
                     gotString = gotString + RS232.ReadExisting();
-                    indexpp = gotString.LastIndexOf("\n\r>");
+                    indexPrompt = gotString.LastIndexOf("\n\r>");
                     if (DateTime.Now > timeout)
                     {
                         Disconnect();
@@ -116,13 +116,13 @@ namespace Zallevia.Communication
                 }
 
                 //filtering the received message
-                indexcomponentSensor = gotString.LastIndexOf("V");
+                indexValue = gotString.LastIndexOf("V");
                 try
                 {
                     // When 'V' comes after the prompt, the value runs to the end of the string.
                     // Otherwise it stops at the prompt.
-                    if (indexpp < indexcomponentSensor) tempValue = gotString.Substring(indexcomponentSensor + 1, gotString.Length - indexcomponentSensor - 1);
-                    else tempValue = gotString.Substring(indexcomponentSensor + 1, indexpp - indexcomponentSensor - 1);
+                    if (indexPrompt < indexValue) tempValue = gotString.Substring(indexValue + 1, gotString.Length - indexValue - 1);
+                    else tempValue = gotString.Substring(indexValue + 1, indexPrompt - indexValue - 1);
                     Monitor.PulseAll(_syncRoot);
                     // Convert.ToUInt64 rejects text outside the range or text that is not numeric.
                     // Both cases end up in the catch.
@@ -142,20 +142,20 @@ namespace Zallevia.Communication
             {
                 string gotString = "";
                 string tempValue = "";
-                int indexcomponentSensor = -1;
-                int indexpp = gotString.LastIndexOf(">");
+                int indexValue = -1;
+                int indexPrompt = gotString.LastIndexOf(">");
 
-                //writing the command in the componentsensors
+                //writing the command to the device
                 RS232.Write("RU32:I" + index.ToString() + "S" + subindex.ToString());
                 //Terminating message
                 RS232.Write(new byte[] { 0x0d }, 0, 1);
 
                 //Waiting of response
                 DateTime timeout = DateTime.Now.AddMilliseconds(2000);
-                while (indexpp < 0)
+                while (indexPrompt < 0)
                 {
                     gotString = gotString + RS232.ReadExisting();
-                    indexpp = gotString.LastIndexOf("\n\r>");
+                    indexPrompt = gotString.LastIndexOf("\n\r>");
                     if (DateTime.Now > timeout)
                     {
                         Disconnect();
@@ -164,11 +164,11 @@ namespace Zallevia.Communication
                 }
 
                 //filtering the received message
-                indexcomponentSensor = gotString.LastIndexOf("V");
+                indexValue = gotString.LastIndexOf("V");
                 try
                 {
-                    if (indexpp < indexcomponentSensor) tempValue = gotString.Substring(indexcomponentSensor + 1, gotString.Length - indexcomponentSensor - 1);
-                    else tempValue = gotString.Substring(indexcomponentSensor + 1, indexpp - indexcomponentSensor - 1);
+                    if (indexPrompt < indexValue) tempValue = gotString.Substring(indexValue + 1, gotString.Length - indexValue - 1);
+                    else tempValue = gotString.Substring(indexValue + 1, indexPrompt - indexValue - 1);
                     Monitor.PulseAll(_syncRoot);
                     return Convert.ToUInt32(tempValue);
                 }
@@ -185,20 +185,20 @@ namespace Zallevia.Communication
             {
                 string gotString = "";
                 string tempValue = "";
-                int indexcomponentSensor = -1;
-                int indexpp = gotString.LastIndexOf(">");
+                int indexValue = -1;
+                int indexPrompt = gotString.LastIndexOf(">");
 
-                //writing the command in the componentsensors
+                //writing the command to the device
                 RS232.Write("RU16:I" + index.ToString() + "S" + subindex.ToString());
                 //Terminating message
                 RS232.Write(new byte[] { 0x0d }, 0, 1);
 
                 //Waiting of response
                 DateTime timeout = DateTime.Now.AddMilliseconds(2000);
-                while (indexpp < 0)
+                while (indexPrompt < 0)
                 {
                     gotString = gotString + RS232.ReadExisting();
-                    indexpp = gotString.LastIndexOf("\n\r>");
+                    indexPrompt = gotString.LastIndexOf("\n\r>");
                     if (DateTime.Now > timeout)
                     {
                         Disconnect();
@@ -207,11 +207,11 @@ namespace Zallevia.Communication
                 }
 
                 //filtering the received message
-                indexcomponentSensor = gotString.LastIndexOf("V");
+                indexValue = gotString.LastIndexOf("V");
                 try
                 {
-                    if (indexpp < indexcomponentSensor) tempValue = gotString.Substring(indexcomponentSensor + 1, gotString.Length - indexcomponentSensor - 1);
-                    else tempValue = gotString.Substring(indexcomponentSensor + 1, indexpp - indexcomponentSensor - 1);
+                    if (indexPrompt < indexValue) tempValue = gotString.Substring(indexValue + 1, gotString.Length - indexValue - 1);
+                    else tempValue = gotString.Substring(indexValue + 1, indexPrompt - indexValue - 1);
                     Monitor.PulseAll(_syncRoot);
                     return Convert.ToUInt16(tempValue);
                 }
@@ -228,19 +228,19 @@ namespace Zallevia.Communication
             {
                 string gotString = "";
                 string tempValue = "";
-                int indexcomponentSensor = -1;
-                int indexpp = gotString.LastIndexOf(">");
-                //writing the command in the componentsensors
+                int indexValue = -1;
+                int indexPrompt = gotString.LastIndexOf(">");
+                //writing the command to the device
                 RS232.Write("RU08:I" + index.ToString() + "S" + subindex.ToString());
                 //terminating message
                 RS232.Write(new byte[] { 0x0d }, 0, 1);
 
                 //waiting of response
                 DateTime timeout = DateTime.Now.AddMilliseconds(2000);
-                while (indexpp < 0)
+                while (indexPrompt < 0)
                 {
                     gotString = gotString + RS232.ReadExisting();
-                    indexpp = gotString.LastIndexOf("\n\r>");
+                    indexPrompt = gotString.LastIndexOf("\n\r>");
                     if (DateTime.Now > timeout)
                     {
                         Disconnect();
@@ -249,11 +249,11 @@ namespace Zallevia.Communication
                 }
 
                 //filtering the received message
-                indexcomponentSensor = gotString.LastIndexOf("V");
+                indexValue = gotString.LastIndexOf("V");
                 try
                 {
-                    if (indexpp < indexcomponentSensor) tempValue = gotString.Substring(indexcomponentSensor + 1, gotString.Length - indexcomponentSensor - 1);
-                    else tempValue = gotString.Substring(indexcomponentSensor + 1, indexpp - indexcomponentSensor - 1);
+                    if (indexPrompt < indexValue) tempValue = gotString.Substring(indexValue + 1, gotString.Length - indexValue - 1);
+                    else tempValue = gotString.Substring(indexValue + 1, indexPrompt - indexValue - 1);
                     Monitor.PulseAll(_syncRoot);
                     return Convert.ToByte(tempValue);
                 }
@@ -273,16 +273,16 @@ namespace Zallevia.Communication
             lock (_syncRoot)
             {
                 string gotString = "";
-                int indexpp = gotString.LastIndexOf(">");
-                //writing the command in the componentsensors
+                int indexPrompt = gotString.LastIndexOf(">");
+                //writing the command to the device
                 RS232.Write("WU08:I" + index.ToString() + "S" + subindex.ToString() + "V" + value.ToString() + "\r");
 
                 //waiting of response
                 DateTime timeout = DateTime.Now.AddMilliseconds(2000);
-                while (indexpp < 0)
+                while (indexPrompt < 0)
                 {
                     gotString += RS232.ReadExisting();
-                    indexpp = gotString.LastIndexOf("\n\r>");
+                    indexPrompt = gotString.LastIndexOf("\n\r>");
                     if (DateTime.Now > timeout)
                     {
                         Disconnect();
@@ -306,16 +306,16 @@ namespace Zallevia.Communication
             lock (_syncRoot)
             {
                 string gotString = "";
-                int indexpp = gotString.LastIndexOf(">");
-                //writing the command in the componentsensors
+                int indexPrompt = gotString.LastIndexOf(">");
+                //writing the command to the device
                 RS232.Write("WU16:I" + index.ToString() + "S" + subindex.ToString() + "V" + value.ToString() + "\r");
 
                 //waiting of response
                 DateTime timeout = DateTime.Now.AddMilliseconds(2000);
-                while (indexpp < 0)
+                while (indexPrompt < 0)
                 {
                     gotString = gotString + RS232.ReadExisting();
-                    indexpp = gotString.LastIndexOf("\n\r>");
+                    indexPrompt = gotString.LastIndexOf("\n\r>");
                     if (DateTime.Now > timeout)
                     {
                         Disconnect();
@@ -336,16 +336,16 @@ namespace Zallevia.Communication
             lock (_syncRoot)
             {
                 string gotString = "";
-                int indexpp = gotString.LastIndexOf(">");
-                //writing the command in the componentsensors
+                int indexPrompt = gotString.LastIndexOf(">");
+                //writing the command to the device
                 RS232.Write("WU32:I" + index.ToString() + "S" + subindex.ToString() + "V" + value.ToString() + "\r");
 
                 //waiting of response
                 DateTime timeout = DateTime.Now.AddMilliseconds(2000);
-                while (indexpp < 0)
+                while (indexPrompt < 0)
                 {
                     gotString = gotString + RS232.ReadExisting();
-                    indexpp = gotString.LastIndexOf("\n\r>");
+                    indexPrompt = gotString.LastIndexOf("\n\r>");
                     if (DateTime.Now > timeout)
                     {
                         Disconnect();
@@ -366,16 +366,16 @@ namespace Zallevia.Communication
             lock (_syncRoot)
             {
                 string gotString = "";
-                int indexpp = gotString.LastIndexOf(">");
-                //writing the command in the componentsensors
+                int indexPrompt = gotString.LastIndexOf(">");
+                //writing the command to the device
                 RS232.Write("WU64:I" + index.ToString() + "S" + subindex.ToString() +"V" + value.ToString()+ "\r");
 
                 //waiting of response
                 DateTime timeout = DateTime.Now.AddMilliseconds(2000);
-                while (indexpp < 0)
+                while (indexPrompt < 0)
                 {
                     gotString = gotString + RS232.ReadExisting();
-                    indexpp = gotString.LastIndexOf("\n\r>");
+                    indexPrompt = gotString.LastIndexOf("\n\r>");
                     if (DateTime.Now > timeout)
                     {
                         Disconnect();

@@ -411,7 +411,7 @@ namespace Zallevia
 
                             // Progress counter, to be compared with downloadingFirmwareSize for
                             // progress display.
-                            firmwareDownloadCount = firmwareDownloadCount + (uint)downloadBytesCounter;
+                            firmwareDownloadCount = firmwareDownloadCount + downloadBytesCounter;
                         }
                     }
                 }
@@ -460,7 +460,7 @@ namespace Zallevia
                         // Size = last record start + (count - 5) - first start. Example: the first
                         // record at 0x8000, the last at 0x9000 with count 0x15 gives 0x1000 + 16 =
                         // 4112 bytes.
-                        nFirmwareSize = Convert.ToUInt32(sLastRecord.Substring(2, 2), 16) + Convert.ToUInt32(sLastRecord.Substring(4, 8), 16) - nFirstRecordAddress - (uint)5;
+                        nFirmwareSize = Convert.ToUInt32(sLastRecord.Substring(2, 2), 16) + Convert.ToUInt32(sLastRecord.Substring(4, 8), 16) - nFirstRecordAddress - 5;
                     }
                 }
             }
@@ -507,7 +507,7 @@ namespace Zallevia
                         RS232Device.RS232.Write(new byte[] { Convert.ToByte(crcCheckValue & 0xFF) }, 0, 1);
 
                         Thread.Sleep(20);
-                        int nAddressByte = RS232Device.RS232.ReadTimeout;
+                        int nAddressByte;
                         nPosition = -1;
                         addressByte = null;
                         while (nPosition < 0)
@@ -549,7 +549,7 @@ namespace Zallevia
 			byte[] output = new byte[nLength];
 			for (int i = 0; i < nLength; ++i)
 			{
-				output[i] = Convert.ToByte(input.Substring((int)2 * i, (int)2), 16);
+				output[i] = Convert.ToByte(input.Substring(2 * i, 2), 16);
 			}
 			return output;
 		}
@@ -857,7 +857,7 @@ namespace Zallevia
         /// <returns>Value (uint) of the data object.</returns>
         public uint GetValueUint32(ushort index, byte subindex)
         {
-            return _objectDevice.GetValueUint32((ushort)index, subindex);
+            return _objectDevice.GetValueUint32(index, subindex);
         }
 
         /// <summary>
@@ -868,7 +868,7 @@ namespace Zallevia
         /// <returns>Value (ushort) of the data object.</returns>
         public ushort GetValueUint16(ushort index, byte subindex)
         {
-            return _objectDevice.GetValueUint16((ushort)index, subindex);
+            return _objectDevice.GetValueUint16(index, subindex);
         }
         //
         /// <summary>
@@ -902,7 +902,7 @@ namespace Zallevia
         /// <param name="value">Value (uint) of the data object.</param>
         public void SetValueUint32(ushort index, byte subindex, uint value)
         {
-            _objectDevice.SetValueUint32((ushort)index, subindex, value);
+            _objectDevice.SetValueUint32(index, subindex, value);
         }
 
         /// <summary>
@@ -913,7 +913,7 @@ namespace Zallevia
         /// <param name="value">Value (ushort) of the data object.</param>
         public void SetValueUint16(ushort index, byte subindex, ushort value)
         {
-            _objectDevice.SetValueUint16((ushort)index, subindex, value);
+            _objectDevice.SetValueUint16(index, subindex, value);
         }
 
         /// <summary>

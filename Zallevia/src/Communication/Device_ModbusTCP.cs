@@ -208,7 +208,7 @@ namespace Zallevia.Communication
 
             //length
             byte cLengthField = Convert.ToByte(iWriteRequestDataLength - iPositionUnitIdentifier);
-            cOutBuffer[iPositionLengthFieldLowerByte] = Convert.ToByte(cLengthField);
+            cOutBuffer[iPositionLengthFieldLowerByte] = cLengthField;
 
             //write_Multiple_Registers
             cOutBuffer[iPositionFunctionCode] = 0x17;
@@ -279,7 +279,7 @@ namespace Zallevia.Communication
 
             // Total frame bytes = 6 + MBAP length. For example, a length of 17 means 23 bytes.
             // Reads may return any fragment, hence the loops.
-            int iExpectedPacketLength = ((int)(iPositionUnitIdentifier) + (cInBuffer[iPositionLengthFieldUpperByte] * 0x100) + cInBuffer[iPositionLengthFieldLowerByte]);
+            int iExpectedPacketLength = (iPositionUnitIdentifier + (cInBuffer[iPositionLengthFieldUpperByte] * 0x100) + cInBuffer[iPositionLengthFieldLowerByte]);
             try
             {
                 while (uiReceive < iExpectedPacketLength) uiReceive += ReadReply(uiReceive);
@@ -339,7 +339,7 @@ namespace Zallevia.Communication
             cOutBuffer[iPositionTransactionIdentifierLowerByte] = (byte)(uiTransactionIdentifier & 0xff);
 
             //length field
-            cOutBuffer[iPositionLengthFieldLowerByte] = Convert.ToByte(cLengthField);
+            cOutBuffer[iPositionLengthFieldLowerByte] = cLengthField;
 
             //read input register
             cOutBuffer[iPositionFunctionCode] = 0x04;
@@ -375,7 +375,7 @@ namespace Zallevia.Communication
                 throw new Exception(e.Source + ":/n" + e.Message);
             }
             
-            int iExpectedPacketLength = ((int)(iPositionUnitIdentifier) + (cInBuffer[iPositionLengthFieldUpperByte] * 0x100) + cInBuffer[iPositionLengthFieldLowerByte]); 
+            int iExpectedPacketLength = (iPositionUnitIdentifier + (cInBuffer[iPositionLengthFieldUpperByte] * 0x100) + cInBuffer[iPositionLengthFieldLowerByte]); 
             try
             {
                 while (uiReceive < iExpectedPacketLength) uiReceive += ReadReply(uiReceive);

@@ -15,17 +15,17 @@ namespace VAEM
             // program.
             if (Setup.Default.GUI_LANG.Length > 0)      // load lang from settings if possible
             {
-                CultureInfo ci2;
+                CultureInfo culture;
                 try
                 {
-                    ci2 = new CultureInfo(Setup.Default.GUI_LANG);
+                    culture = new CultureInfo(Setup.Default.GUI_LANG);
                 }
                 catch (Exception)
                 {
-                    ci2 = new CultureInfo("en-US");
+                    culture = new CultureInfo("en-US");
                 }
-                CultureInfo.CurrentCulture = ci2;
-                CultureInfo.CurrentUICulture = ci2;
+                CultureInfo.CurrentCulture = culture;
+                CultureInfo.CurrentUICulture = culture;
             }
             // Must run after the culture is set, because the display names it stores come from the
             // current UI culture.
@@ -36,10 +36,10 @@ namespace VAEM
                 // With no saved choice, an OS language that has no resources falls back to en-US.
                 if (!Utils.IsLanguageSupported(CultureInfo.CurrentUICulture.ToString()))
                 {
-                    CultureInfo ci2;
-                    ci2 = new CultureInfo("en-US");
-                    CultureInfo.CurrentCulture = ci2;
-                    CultureInfo.CurrentUICulture = ci2;
+                    CultureInfo culture;
+                    culture = new CultureInfo("en-US");
+                    CultureInfo.CurrentCulture = culture;
+                    CultureInfo.CurrentUICulture = culture;
                 }
             }
 

@@ -11,7 +11,7 @@ namespace VAEM.Controls
     class CCheckBox : CheckBox
     {
         private CWindow cWindow;
-        private ToolTip ranges;
+        private ToolTip toolTip;
         private string toolTipText;
 
         public CCheckBox(bool check) : base()
@@ -29,14 +29,14 @@ namespace VAEM.Controls
             if (PropertyHelper.SHOW_VALUES)
             {
                 toolTipText = message;
-                ranges = new ToolTip();
-                ranges.OwnerDraw = true;
-                ranges.UseAnimation = true;
-                ranges.AutoPopDelay = 500;
-                ranges.AutomaticDelay = 500;
-                ranges.SetToolTip(this, toolTipText);
-                ranges.Draw += OnDraw;
-                ranges.Popup += OnPopup;
+                toolTip = new ToolTip();
+                toolTip.OwnerDraw = true;
+                toolTip.UseAnimation = true;
+                toolTip.AutoPopDelay = 500;
+                toolTip.AutomaticDelay = 500;
+                toolTip.SetToolTip(this, toolTipText);
+                toolTip.Draw += OnDraw;
+                toolTip.Popup += OnPopup;
             }
         }
 

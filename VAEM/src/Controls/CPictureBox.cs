@@ -10,7 +10,7 @@ namespace VAEM.Controls
     internal class CPictureBox : PictureBox
     {
         //=======Attributes=============================================================
-        private ToolTip ranges;
+        private ToolTip toolTip;
         private string toolTipText;
 
         //=======Operations=============================================================
@@ -21,21 +21,21 @@ namespace VAEM.Controls
         }
 
         /// <summary>
-        /// The tooltip exists only when SHOW_VALUES is set; otherwise ranges stays null.
+        /// The tooltip exists only when SHOW_VALUES is set; otherwise toolTip stays null.
         /// </summary>
         public CPictureBox(string file, string message) : this(file)
         {
             if (PropertyHelper.SHOW_VALUES)
             {
                 this.toolTipText = message;
-                this.ranges = new ToolTip();
-                this.ranges.OwnerDraw = true;
-                this.ranges.UseAnimation = true;
-                this.ranges.AutoPopDelay = 500;
-                this.ranges.AutomaticDelay = 500;
-                this.ranges.SetToolTip(this, this.toolTipText);
-                this.ranges.Draw += new DrawToolTipEventHandler(OnDraw);
-                this.ranges.Popup += new PopupEventHandler(OnPopup);
+                this.toolTip = new ToolTip();
+                this.toolTip.OwnerDraw = true;
+                this.toolTip.UseAnimation = true;
+                this.toolTip.AutoPopDelay = 500;
+                this.toolTip.AutomaticDelay = 500;
+                this.toolTip.SetToolTip(this, this.toolTipText);
+                this.toolTip.Draw += new DrawToolTipEventHandler(OnDraw);
+                this.toolTip.Popup += new PopupEventHandler(OnPopup);
             }
         }
 

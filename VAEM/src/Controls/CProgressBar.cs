@@ -50,7 +50,7 @@ namespace VAEM.Controls
             SolidBrush brush         = new SolidBrush(PropertyHelper.COLOR_TEXT);
 
             Rectangle progressRect = this.ClientRectangle;
-            Font      text         = PropertyHelper.FONT_SMALL;
+            Font      font         = PropertyHelper.FONT_SMALL;
 
             // The fill is scaled by Value/Maximum and shrunk by 4 pixels to sit inside a 2-pixel
             // border; at 50 of 100 on a 300-pixel bar it is 146 pixels wide.
@@ -69,10 +69,10 @@ namespace VAEM.Controls
                 // The percentage uses the Minimum-to-Maximum span; with Minimum 0, Value 25 and
                 // Maximum 200 it shows 12%.
                 Int32 percent = (Int32)(((Double)(this.Value - this.Minimum) / (Double)(this.Maximum - this.Minimum)) * 100);
-                SizeF size = graphics.MeasureString(percent.ToString() + "%", text);
+                SizeF size = graphics.MeasureString(percent.ToString() + "%", font);
                 PointF point = new PointF(Width / 2 - (size.Width / 2), Height / 2 - (size.Height / 2));
             
-                graphics.DrawString(percent.ToString() + "%", text, brush, point);
+                graphics.DrawString(percent.ToString() + "%", font, brush, point);
             }
             progressColor.Dispose();
             brush.Dispose();

@@ -1555,11 +1555,11 @@ namespace VAEM.Controls
         public void StoreParameters()
         {
             // A trace valve must be selected, otherwise SelectedItem is null and this throws.
-            string selecetdValve = comboTraceValve.SelectedItem.ToString();
+            string selectedValve = comboTraceValve.SelectedItem.ToString();
             // Takes only the final character of the selected entry as the valve number, so this
             // works only for valve numbers 1 to 9. For example, an entry ending in "3" gives index
             // 2. A last character that is not a digit makes Convert.ToByte throw.
-            byte index = Convert.ToByte(selecetdValve.Substring(selecetdValve.Length - 1, 1));
+            byte index = Convert.ToByte(selectedValve.Substring(selectedValve.Length - 1, 1));
             // The combo counts valves from 1, while Controller.GetValve is indexed from 0.
             index--;
             Valve valve = Controller.GetValve(index);

@@ -44,7 +44,7 @@ namespace VAEM.Controls
             // agreement check below.
             Visible = false;
 
-            Size GUISize = Screen.PrimaryScreen.Bounds.Size;
+            Size screenSize = Screen.PrimaryScreen.Bounds.Size;
 
             Text = PropertyHelper.APPLICATION_NAME_SHORT;
             if (PropertyHelper.DEV_MODE)
@@ -64,8 +64,8 @@ namespace VAEM.Controls
             // Centres the window on the primary screen, e.g. a 1920x1080 screen and an 800x600
             // window give (560, 240). Uses the size set just above.
             Location = new Point(
-                (GUISize.Width - Width) / 2,
-                (GUISize.Height - Height) / 2);
+                (screenSize.Width - Width) / 2,
+                (screenSize.Height - Height) / 2);
 
 
             cMenuBar = new CMenuBar();

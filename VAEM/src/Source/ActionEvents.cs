@@ -949,7 +949,7 @@ namespace VAEM.Source
             String backupFilePath = System.IO.Path.GetDirectoryName(tempPath) + "\\" + Utils.CreateFDFFilename(true);
             String fileName = (String)filePath;
 
-            Thread tThread = null;
+            Thread progressThread = null;
             Boolean invalidData = false;
 
             // Setting isUpdating makes the statusword loop stop querying the device while the
@@ -1041,9 +1041,9 @@ namespace VAEM.Source
 
             // The progress thread runs alongside the blocking DownloadFirmware call and reads the
             // counters that call updates.
-            tThread = new Thread(FirmwareDownloadCount);
-            tThread.IsBackground = true;
-            tThread.Start();
+            progressThread = new Thread(FirmwareDownloadCount);
+            progressThread.IsBackground = true;
+            progressThread.Start();
             try
             {
                 Controller.DownloadFirmware(fileName);

@@ -133,7 +133,7 @@ namespace VAEM
             }
             cConnectionType.Refresh();
             cStatusword.Visible = visible;
-            cConnectionType.Visible = Controller.IsConnected() ? true : false;
+            cConnectionType.Visible = Controller.IsConnected();
         }
 
         #endregion

@@ -54,8 +54,7 @@ namespace VAEM
         {
             // Distinct compares Valve references, so the same object added twice is returned once,
             // but two objects with one ID are both kept.
-            List<Valve> deviceList = (from kvp in valves select kvp.Value).Distinct().ToList();
-            return deviceList;
+            return (from kvp in valves select kvp.Value).Distinct().ToList();
         }
 
         /// <summary>
@@ -600,7 +599,7 @@ namespace VAEM
             if (IsConnected())
             {
                 // Convert.ToByte throws OverflowException for a mode outside 0..255.
-                vaem.SetOperationMode((byte)Convert.ToByte(mode));
+                vaem.SetOperationMode(Convert.ToByte(mode));
             }
         }
 
@@ -608,7 +607,7 @@ namespace VAEM
         {
             if (IsConnected())
             {
-                return (int)vaem.GetOperationMode();
+                return vaem.GetOperationMode();
             }
             else
             {
@@ -621,7 +620,7 @@ namespace VAEM
         {
             if (IsConnected())
             {
-                vaem.SetErrorHandling((byte)Convert.ToByte(mode));
+                vaem.SetErrorHandling(Convert.ToByte(mode));
             }
         }
 
@@ -629,7 +628,7 @@ namespace VAEM
         {
             if (IsConnected())
             {
-                return (int)vaem.GetSettingErrorHandling();
+                return vaem.GetSettingErrorHandling();
             }
             else
             {

@@ -561,7 +561,7 @@ namespace VAEM
             // Records which release last wrote these settings.
             Setup.Default.ACT_VERSION = Settings.Default.RELEASE_NUMBER;
             // A null language is saved as null.
-            Setup.Default.GUI_LANG = Controller.UILang != null ? Controller.UILang : null;
+            Setup.Default.GUI_LANG = Controller.UILang;
             // The stored value is the translated label text of the current language, not a
             // language-neutral key. If there is no TCP connection, COM is stored.
             Setup.Default.CONNECTION_LAST_SELECTED = Controller.IsTcp() ? Resources.LABEL_CONNECTION_TYPE_IP : Resources.LABEL_CONNECTION_TYPE_COM;

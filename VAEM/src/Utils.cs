@@ -24,20 +24,17 @@ namespace VAEM
 
         public static string[] GetOperationModes()
         {
-            string[] OMs = new string[] { PropertyHelper.LABEL_INTERNAL_START, PropertyHelper.LABEL_EXTERNAL_START, PropertyHelper.LABEL_MANUAL_TRIGGER };
-            return OMs;
+            return new string[] { PropertyHelper.LABEL_INTERNAL_START, PropertyHelper.LABEL_EXTERNAL_START, PropertyHelper.LABEL_MANUAL_TRIGGER };
         }
 
         public static string[] GetErrorHandlingStates()
         {
-            string[] EHS = new string[] { PropertyHelper.LABEL_ENABLED, PropertyHelper.LABEL_DISABLED };
-            return EHS;
+            return new string[] { PropertyHelper.LABEL_ENABLED, PropertyHelper.LABEL_DISABLED };
         }
 
         public static string[] GetDataTypes()
         {
-            string[] datatypes = new string[] { PropertyHelper.LABEL_UINT08, PropertyHelper.LABEL_UINT16, PropertyHelper.LABEL_UINT32, PropertyHelper.LABEL_UINT64 };
-            return datatypes;
+            return new string[] { PropertyHelper.LABEL_UINT08, PropertyHelper.LABEL_UINT16, PropertyHelper.LABEL_UINT32, PropertyHelper.LABEL_UINT64 };
         }
 
         public static string[] GetTraceValves()
@@ -68,26 +65,22 @@ namespace VAEM
 
         public static string ByteToBinary(byte value)
         {
-            string bin = Convert.ToString(value, 2).PadLeft(8, '0');
-            return bin;
+            return Convert.ToString(value, 2).PadLeft(8, '0');
         }
 
         public static byte BinaryToByte(string value)
         {
-            byte result = Convert.ToByte(value, 2);
-            return result;
+            return Convert.ToByte(value, 2);
         }
 
         public static string UInt16ToBinary(ushort value)
         {
-            string bin = Convert.ToString(value, 2).PadLeft(16, '0');
-            return bin;
+            return Convert.ToString(value, 2).PadLeft(16, '0');
         }
 
         public static ushort BinaryToUInt16(string value)
         {
-            ushort result = Convert.ToUInt16(value, 2);
-            return result;
+            return Convert.ToUInt16(value, 2);
         }
 
         public static byte[] HexToBytes(string value)
@@ -114,8 +107,7 @@ namespace VAEM
             string hexAddress = string.Format("{0:x12}", address);
             string pattern = "(.{2})(.{2})(.{2})(.{2})(.{2})(.{2})";
             string replacement = "$1:$2:$3:$4:$5:$6";
-            string rgxAddress = Regex.Replace(hexAddress, pattern, replacement).ToUpper();
-            return rgxAddress;
+            return Regex.Replace(hexAddress, pattern, replacement).ToUpper();
         }
         
         public static string CreateFDFFilename(bool withExtension)

@@ -16,8 +16,8 @@ namespace VAEM.Controls
     internal class CRichBox : RichTextBox
     {
         //=======Attributes=============================================================
-        private const Int32 EM_SETSCROLLPOS = (0x0400 + 222);
-        private const Int32 EM_GETSCROLLPOS = (0x0400 + 221);
+        private const Int32 EM_SETSCROLLPOS = (WM_USER + 222);
+        private const Int32 EM_GETSCROLLPOS = (WM_USER + 221);
 
         private const Int32 SB_VERT = 1;
         private const Int32 WM_MOUSEWHEEL = 0x020A;

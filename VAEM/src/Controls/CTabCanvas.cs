@@ -1867,14 +1867,14 @@ namespace VAEM.Controls
                 // A write to object 0x000B clears the pending-change flag and the save highlight.
                 // Object 0x0001 never sets them. Any other successful write sets them, once, until
                 // they are cleared again.
-                if (objIndex == 0x000B) // Write to flash
+                if (objIndex == (byte)Zallevia.VAEM_IDX_Parameters.Save) // Write to flash
                 {
                     ActionEvents.valueChanged = false;
                     HighlightSaveFlash(false);
                 }
                 else // Other write
                 {
-                    if (!ActionEvents.valueChanged && objIndex != 0x0001)
+                    if (!ActionEvents.valueChanged && objIndex != (byte)Zallevia.VAEM_IDX_Process.ControlWord)
                     {
                         ActionEvents.valueChanged = true;
                         HighlightSaveFlash(true);

@@ -2018,7 +2018,7 @@ namespace VAEM.Controls
             // can mark the address, port and timeout together. The set is sent only if no check
             // failed.
             bool isError = false;
-            uint ipByteArray = 0;
+            uint ipValue = 0;
             ushort port = 0;
             ushort timeout = 0;
             // Validation and sending happen only when ActionEvents.addressChanged is set.
@@ -2034,8 +2034,8 @@ namespace VAEM.Controls
                 }
                 try
                 {
-                    ipByteArray = (uint)IPAddress.NetworkToHostOrder(BitConverter.ToInt32(ip.GetAddressBytes(), 0));
-                    if (!(ipByteArray >= 0x01000000 && ipByteArray < 0xE0000000) || (ipByteArray & 0x7F000000) == 0x7F000000)
+                    ipValue = (uint)IPAddress.NetworkToHostOrder(BitConverter.ToInt32(ip.GetAddressBytes(), 0));
+                    if (!(ipValue >= 0x01000000 && ipValue < 0xE0000000) || (ipValue & 0x7F000000) == 0x7F000000)
                     {
                         isError = true;
                         aboxIpAddressNew.BackColor = PropertyHelper.COLOR_ERROR;
